@@ -1,0 +1,21 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+
+namespace Models {
+	/// <summary>
+	/// Snapshot of a nation's state and its neighbours.
+	/// </summary>
+	public class NationStateMemento {
+		public NationStateMemento() {
+			
+		}		
+		public NationState.States State {
+			get; set;
+		}
+		public List<NationModel> AllNeighbors {
+			get; set;
+		}
+		
+	}
+}
