@@ -1,6 +1,6 @@
 using UnityEngine;
 using Models;
-using Models.UsedAlliances;
+using static Models.UsedAlliances;
 using System.Collections;
 using System;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AI;
-using NewBattlefieldAnimationsForTheFirstGame;
 
 /// <summary>
 /// Cobaltraketen.

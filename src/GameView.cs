@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Models;
-using Models.UsedAlliances;
+using static Models.UsedAlliances;
 using System.Linq;
 
 /// <summary>

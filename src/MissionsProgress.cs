@@ -1,30 +1,7 @@
 using UnityEngine;
-using Models.UsedAlliances;
-using FirstStrike.Weapons;
+using static Models.UsedAlliances;
 using Localization;
-using Statistics;
 
-/// <summary>
-/// Per-faction goal list, indexed from 0 to Size - 1; Done and Text must agree on the same index
-/// for the same goal.
-/// </summary>
-public interface IMissions
-{
-	/// <summary>
-	/// Number of goals; callers loop 0..Size-1, so any case added to Done or Text must also raise
-	/// this count.
-	/// </summary>
-	int Size { get; }
-	/// <summary>
-	/// Returns false for any index outside 0..Size-1, including negatives, rather than throwing.
-	/// </summary>
-	bool Done(int nr);
-	/// <summary>
-	/// Returns string.Empty for an index outside 0..Size-1; the "---" fallback only appears when a
-	/// key is missing from the localization table.
-	/// </summary>
-	string Text(int nr);
-}
 /// <summary>
 /// Five goals: play once, win once, win twice, conquer South America, win in hardcore mode.
 /// </summary>

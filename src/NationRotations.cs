@@ -1,8 +1,6 @@
 using UnityEngine;
 using Models;
-using Models.UsedAlliances;
-using UICamTouch;
-using FingerGestureAdditions;
+using static Models.UsedAlliances;
 
 /// <summary>
 /// Menu globe camera: it zooms in from a distance, spins while idle, and eases toward a faction on

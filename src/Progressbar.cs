@@ -1,5 +1,5 @@
 using UnityEngine;
-using FirstStrike.Models;
+using Models;
 
 /// <summary>
 /// Bar showing a nation's build, research, expand or cooldown progress, plus one icon per missile

@@ -1,8 +1,6 @@
 using UnityEngine;
 using AI;
 using Models;
-using NewBattlefieldAnimationsForTheFirstGame;
-using Sound;
 
 public class Rocket_Intercept : Weapon, IWeapon
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using AI;
 using Models;
-using NewBattlefieldAnimationsForTheFirstGame;
-using Sound;
 
 /// <summary>
 /// Interceptor that weaves toward its target; a "real" one destroys the target weapon, a dummy only

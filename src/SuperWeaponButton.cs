@@ -2,7 +2,7 @@ using UnityEngine;
 using FirstStrike.UI;
 
 using Localization;
-using FirstStrike.Models;
+using Models;
 using FirstStrike.Player;
 
 /// <summary>

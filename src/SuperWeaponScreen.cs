@@ -3,9 +3,8 @@ using System;
 
 using Localization;
 using FirstStrike.UI;
-using FirstStrike.Models;
+using Models;
 using FirstStrike.Player;
-using FirstStrike.StateMachines;
 
 /// <summary>
 /// Screen for choosing two superweapons. Slots 0 and 1 of PlayerSelection.ChosenWeapons hold the

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Models.UsedAlliances;
+using static Models.UsedAlliances;
 using System.Linq;
 
 public sealed class UnlockManager

@@ -205,30 +205,30 @@ namespace AI
         /// Every entry currently takes 120. A type without an entry throws KeyNotFoundException
         /// when read with the indexer.
         /// </summary>
-        public static System.Collections.Generic.Dictionary<Models.SuperWeaponTypes, float> TIME_TO_RESEARCH_SUPERWEAPON =
-            new System.Collections.Generic.Dictionary<Models.SuperWeaponTypes, float> {
-                {Models.SuperWeaponTypes.TSAR, 120f},
-                {Models.SuperWeaponTypes.STEALTHBOMBER, 120f},
-                {Models.SuperWeaponTypes.COBALT, 120f},
-                {Models.SuperWeaponTypes.IRONDOME, 120f},
-                {Models.SuperWeaponTypes.INFILTRATORS, 120f},
-                {Models.SuperWeaponTypes.SATELLITE, 120f},
-                {Models.SuperWeaponTypes.HYPERSONIC, 120f}
+        public static System.Collections.Generic.Dictionary<SuperWeaponTypes, float> TIME_TO_RESEARCH_SUPERWEAPON =
+            new System.Collections.Generic.Dictionary<SuperWeaponTypes, float> {
+                {SuperWeaponTypes.TSAR, 120f},
+                {SuperWeaponTypes.STEALTHBOMBER, 120f},
+                {SuperWeaponTypes.COBALT, 120f},
+                {SuperWeaponTypes.IRONDOME, 120f},
+                {SuperWeaponTypes.INFILTRATORS, 120f},
+                {SuperWeaponTypes.SATELLITE, 120f},
+                {SuperWeaponTypes.HYPERSONIC, 120f}
             };
 
         /// <summary>
         /// Build times differ per type, with IRONDOME the longest at 90. A type without an entry
         /// throws KeyNotFoundException when read with the indexer.
         /// </summary>
-        public static System.Collections.Generic.Dictionary<Models.SuperWeaponTypes, float> TIME_TO_BUILD_SUPERWEAPON =
-            new System.Collections.Generic.Dictionary<Models.SuperWeaponTypes, float> {
-                {Models.SuperWeaponTypes.TSAR, 45f},
-                {Models.SuperWeaponTypes.STEALTHBOMBER, 30f},
-                {Models.SuperWeaponTypes.COBALT, 30f},
-                {Models.SuperWeaponTypes.IRONDOME, 90f},
-                {Models.SuperWeaponTypes.INFILTRATORS, 30f},
-                {Models.SuperWeaponTypes.SATELLITE, 30f},
-                {Models.SuperWeaponTypes.HYPERSONIC, 30f}
+        public static System.Collections.Generic.Dictionary<SuperWeaponTypes, float> TIME_TO_BUILD_SUPERWEAPON =
+            new System.Collections.Generic.Dictionary<SuperWeaponTypes, float> {
+                {SuperWeaponTypes.TSAR, 45f},
+                {SuperWeaponTypes.STEALTHBOMBER, 30f},
+                {SuperWeaponTypes.COBALT, 30f},
+                {SuperWeaponTypes.IRONDOME, 90f},
+                {SuperWeaponTypes.INFILTRATORS, 30f},
+                {SuperWeaponTypes.SATELLITE, 30f},
+                {SuperWeaponTypes.HYPERSONIC, 30f}
             };
 
         private float _armCurrent = 0.0f;

@@ -123,7 +123,7 @@ namespace AI
         }
 
         //get enemy nation to attack
-        public NationModel GetEnemyNationToAttack(AllianceModel alliance, AllianceModel focusOn)
+        public NationModel GetEnemyNationToAttack(AllianceModel alliance, AllianceModel focusOn = null)
         {
             System.Random decRand = new System.Random();
             int decision = decRand.Next(0, 100);

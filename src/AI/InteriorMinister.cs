@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using FirstStrike.Alerts;
-using Languages;
 using Localization;
 using Models;
 using UnityEngine;
@@ -48,7 +47,7 @@ namespace AI {
 					NationModel neighborModel = null;
 					foreach(NationView m in n.AllNeighbors) {
 						neighborModel = m.GetModel();
-						if(neighborModel.CurrentState == NationState.States.empty || neighborModel.CurrentState == NationState.States.destroyed) {
+						if(neighborModel.CurrentState == NationState.States.idle || neighborModel.CurrentState == NationState.States.destroyed) {
 							nationModel = n;
 							// Leaves both loops at the first active nation with any claimable
 							// neighbour; the shuffle makes that choice random.
@@ -65,7 +64,7 @@ namespace AI {
 				if(neighbors.Count > 0) {
 					// The neighbour found above may already belong to an alliance, so this pick
 					// may find nothing and the act fails.
-					var nationView = neighbors.FirstOrDefault(n => n.GetModel().Alliance == null && (n.GetModel().CurrentState == NationState.States.empty || n.GetModel().CurrentState == NationState.States.destroyed));
+					var nationView = neighbors.FirstOrDefault(n => n.GetModel().Alliance == null && (n.GetModel().CurrentState == NationState.States.idle || n.GetModel().CurrentState == NationState.States.destroyed));
 					var targetModel = nationView != null ? nationView.GetModel() : null;
 					if(targetModel != null) {
 						nationModel.ExpandTo(this, targetModel);

@@ -3,7 +3,6 @@ using System.Linq;
 using FirstStrike.Alerts;
 using Localization;
 using Models;
-using Stats;
 using UnityEngine;
 
 namespace AI {

@@ -7,7 +7,6 @@ using CydaNix;
 using FirstStrike.Player;
 using FirstStrike.Alerts;
 using AI;
-using ModificatorSources;
 
 namespace Models
 {

@@ -7,7 +7,6 @@ using FirstStrike.Alerts;
 using FirstStrike.Player;
 using AI;
 using Localization;
-using ModificatorSources;
 
 namespace Models {
 	/// <summary>

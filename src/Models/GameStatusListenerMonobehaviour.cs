@@ -1,6 +1,5 @@
 using UnityEngine;
 using Models;
-using Models.Lib;
 using System;
 
 namespace Models {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using Models;
-using Models.Lib;
 using AI;
 
 namespace Models {

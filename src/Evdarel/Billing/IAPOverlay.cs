@@ -59,7 +59,7 @@ namespace Evdarel.Billing {
 		
 		
 		private void HandleIAPUnlockStateUpdateEvent(object sender, IAPUnlockStateUpdateEventArgs e) {
-			if(e.State == IAPUnlockStateUpdateEventArgs.EState.Finished) {
+			if(e.State == IAPUnlockStateUpdateEventArgs.AppUnlockState.UNLOCKED) {
 				HideAndCallback();
 			}
 		}

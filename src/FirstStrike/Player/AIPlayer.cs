@@ -1,10 +1,7 @@
 using UnityEngine;
 using Models;
 using AI;
-using Models.UsedAlliances;
-using Initializers;
-using Models.Events;
-using Statistics;
+using static Models.UsedAlliances;
 
 namespace FirstStrike.Player {
     /// <summary>

@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using Models;
 using AI;
-using Models.UsedAlliances;
-using FirstStrike.Weapons;
-using FirstStrike.Coordination;
-using Statistics;
+using static Models.UsedAlliances;
 
 namespace FirstStrike.Player {
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Models;
 using AI;
-using AI.Subcommandante;
+using static AI.Subcommandante;
 
 namespace FirstStrike.Player
 {

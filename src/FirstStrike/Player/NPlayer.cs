@@ -1,14 +1,9 @@
 using System;
 using UnityEngine;
-using Zenject;
 using Models;
-using Models.Events;
 using AI;
-using Models.UsedAlliances;
+using static Models.UsedAlliances;
 using FirstStrike;
-using FirstStrike.Weapons;
-using Statistics;
-using Initializers;
 
 namespace FirstStrike.Player {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Models.UsedAlliances;
+using static Models.UsedAlliances;
 
 namespace FirstStrike.Player {
     /// <summary>

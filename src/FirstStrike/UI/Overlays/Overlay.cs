@@ -1,5 +1,5 @@
 using UnityEngine;
-using FirstStrike.Models;
+using Models;
 
 namespace FirstStrike.UI.Overlays
 {

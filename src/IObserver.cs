@@ -1,0 +1,5 @@
+/// <summary>
+/// Marker for the views a model observes (Models.ISubject.SetView).
+/// </summary>
+public interface IObserver {
+}

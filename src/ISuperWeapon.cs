@@ -1,0 +1,5 @@
+/// <summary>
+/// Marker on every super weapon class.
+/// </summary>
+public interface ISuperWeapon {
+}

@@ -1,0 +1,255 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using AI;
+using FirstStrike.Alerts;
+using FirstStrike.Player;
+using Models;
+
+/// <summary>
+/// Sits on the UI camera. Switches the menus by number, shows the game's alerts one at a time
+/// through Shell's alert view, pauses the game for tutorials and shows the end-of-game screens.
+/// </summary>
+public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
+
+	/// <summary>
+	/// Values are the menu numbers, the indexes into menus and vectorparents: 6 follows the splash,
+	/// 7 is research.
+	/// </summary>
+	public enum MainMenus {
+		Game_2a = 0,
+		Pause_2b = 1,
+		Results_3a = 2,
+		Select_1d = 3,
+		Credits_1c = 4,
+		Start_1b = 5,
+		Title_1a = 6,
+		Research_2c = 7
+	}
+
+	// The time scale while a tutorial is read: nearly frozen, as for research.
+	private const float TUTORIAL_TIMESCALE = 0.01f;
+
+	public MainMenus currentMenu;
+	public GameObject[] menus;
+	// The parents of each menu's vector lines, which live outside the menu objects.
+	public GameObject[] vectorparents;
+	public GameObject wonScreen;
+	public GameObject lostScreen;
+	public GameObject trueEndingScreen;
+	// The menu globe camera and the alliances a swipe steps through on the selection menu.
+	public NationRotations menuGlobe;
+	public UsedAlliances.AllianceName[] selectableAlliances;
+
+	private Queue<string[]> pendingAlerts = new Queue<string[]>();
+	private bool alertActive;
+	private bool tutorialPaused;
+	private float timeScaleBeforePause = 1f;
+	private bool playerWasPaused;
+	private PlayerView playerView;
+
+	void Start() {
+		if (Shell.Instance != null) {
+			Shell.Instance.AlertViewEvent += OnAlertViewEvent;
+		}
+		Do_ToMenu((int)currentMenu);
+	}
+
+	void OnDestroy() {
+		if (Shell.Instance != null) {
+			Shell.Instance.AlertViewEvent -= OnAlertViewEvent;
+		}
+	}
+
+	void Update() {
+		// The research menu closes once the player view has left research (chosen or aborted).
+		if (currentMenu == MainMenus.Research_2c && GetPlayerView() && playerView.selectedcommand != PlayerView.Command.readyresearch) {
+			Do_ToMenu((int)MainMenus.Game_2a);
+		}
+		ShowNextAlert();
+	}
+
+	#region MENUS
+	public void Do_ToMenu(int menu) {
+		currentMenu = (MainMenus)menu;
+		if (menus != null) {
+			for (int i = 0; i < menus.Length; i++) {
+				if (menus[i]) {
+					menus[i].SetActive(i == menu);
+				}
+			}
+		}
+		if (vectorparents != null) {
+			for (int i = 0; i < vectorparents.Length; i++) {
+				if (vectorparents[i]) {
+					vectorparents[i].SetActiveRecursively(i == menu);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// A time scale raised to fast play goes back to normal speed; any other scale is left alone.
+	/// </summary>
+	public void DisableFastPlay() {
+		if (Time.timeScale >= AISettings.FAST_PLAY_TIMESCALE) {
+			Time.timeScale = 1f;
+			Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		}
+	}
+
+	/// <summary>
+	/// Swiping left steps the selection right (see NationRotations.OnSwipe).
+	/// </summary>
+	public void Do_SwipeR() {
+		StepAllianceSelection(1);
+	}
+
+	public void Do_SwipeL() {
+		StepAllianceSelection(-1);
+	}
+
+	private void StepAllianceSelection(int step) {
+		if (selectableAlliances == null || selectableAlliances.Length == 0) {
+			return;
+		}
+		int count = selectableAlliances.Length;
+		int index = System.Array.IndexOf(selectableAlliances, PlayerSelection.Instance.AllianceName);
+		// With nothing selected yet, the first step lands on the first or the last alliance.
+		index = index < 0 ? (step > 0 ? 0 : count - 1) : ((index + step) % count + count) % count;
+		PlayerSelection.Instance.AllianceName = selectableAlliances[index];
+		if (menuGlobe) {
+			menuGlobe.RotateTo(selectableAlliances[index], 1f);
+		}
+	}
+	#endregion
+
+	#region TUTORIAL PAUSE
+	/// <summary>
+	/// Nearly freezes the game and stops the player view's input while a tutorial is read. A second
+	/// call during the pause does nothing.
+	/// </summary>
+	public void Do_TutorialPause() {
+		if (tutorialPaused) {
+			return;
+		}
+		tutorialPaused = true;
+		DisableFastPlay();
+		timeScaleBeforePause = Time.timeScale;
+		Time.timeScale = TUTORIAL_TIMESCALE;
+		Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		if (GetPlayerView()) {
+			playerWasPaused = playerView.GetPause();
+			playerView.SetPause(true);
+		}
+	}
+
+	/// <summary>
+	/// Restores the time scale and the player view's pause from before the tutorial.
+	/// </summary>
+	public void Do_EndTutorialPause() {
+		if (!tutorialPaused) {
+			return;
+		}
+		tutorialPaused = false;
+		Time.timeScale = timeScaleBeforePause;
+		Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		if (GetPlayerView()) {
+			playerView.SetPause(playerWasPaused);
+		}
+		ShowNextAlert();
+	}
+	#endregion
+
+	#region IMenuSwitcher
+	public void ShowTrueEndingAnimation() {
+		if (menuGlobe) {
+			menuGlobe.SetTrueWinRotate(true);
+		}
+		ShowResult(trueEndingScreen);
+	}
+
+	public void ShowGamoverLostAnimation() {
+		ShowResult(lostScreen);
+	}
+
+	public void ShowGamoverWonAnimation() {
+		ShowResult(wonScreen);
+	}
+
+	/// <summary>
+	/// Alerts wait while another alert is open or a tutorial pause runs, then show in order.
+	/// </summary>
+	public void RequestAlert(MenuSwitcherAlert alert) {
+		pendingAlerts.Enqueue(new string[] { alert.Headline, alert.Text });
+		ShowNextAlert();
+	}
+
+	public void RequestSurrenderAlert(SurrenderAlert alert) {
+		pendingAlerts.Enqueue(new string[] { alert.Headline, alert.Text });
+		ShowNextAlert();
+	}
+	#endregion
+
+	/// <summary>
+	/// Reveals text in textMesh a character at a time, one per delay seconds of real time, so a
+	/// slowed game does not slow it. A scrambled character stands at the end until all is shown.
+	/// </summary>
+	public IEnumerator DecodeText(string text, tk2dTextMesh textMesh, float delay) {
+		if (text == null) {
+			text = string.Empty;
+		}
+		float start = Time.realtimeSinceStartup;
+		int shown = -1;
+		while (textMesh && shown < text.Length) {
+			int count = text.Length;
+			if (delay > 0f) {
+				count = System.Math.Min(text.Length, (int)((Time.realtimeSinceStartup - start) / delay) + 1);
+			}
+			if (count != shown) {
+				shown = count;
+				string scrambled = shown < text.Length ? ((char)Random.Range(33, 91)).ToString() : string.Empty;
+				textMesh.text = text.Substring(0, shown) + scrambled;
+				textMesh.Commit();
+			}
+			if (shown < text.Length) {
+				yield return null;
+			}
+		}
+	}
+
+	private void ShowResult(GameObject screen) {
+		Do_ToMenu((int)MainMenus.Results_3a);
+		GameObject[] screens = { wonScreen, lostScreen, trueEndingScreen };
+		foreach (GameObject s in screens) {
+			if (s) {
+				s.SetActive(s == screen);
+			}
+		}
+		if (screen) {
+			Animation anim = screen.GetComponent<Animation>();
+			if (anim) {
+				anim.Play();
+			}
+		}
+	}
+
+	private void ShowNextAlert() {
+		if (pendingAlerts.Count == 0 || alertActive || tutorialPaused || Shell.Instance == null) {
+			return;
+		}
+		string[] alert = pendingAlerts.Dequeue();
+		Shell.Instance.ShowAlertView(alert[0], alert[1], null, label => Shell.Instance.HideAlertView());
+	}
+
+	private void OnAlertViewEvent(object sender, System.EventArgs e) {
+		alertActive = ((Shell.AlertViewEventArgs)e).IsActive;
+	}
+
+	private PlayerView GetPlayerView() {
+		if (!playerView) {
+			playerView = FindObjectOfType<PlayerView>();
+		}
+		return playerView;
+	}
+}
