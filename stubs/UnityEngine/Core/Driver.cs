@@ -28,7 +28,7 @@ namespace UnityEngine
 		static List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, double>> pending = new List<KeyValuePair<Object, double>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static readonly Dictionary<Type, PropertyInfo> isDoneProps = new Dictionary<Type, PropertyInfo>();
 		static int frame, phase;
 		static bool inFrame;
@@ -36,7 +36,8 @@ namespace UnityEngine
 		// Destroys every object, clears registered resources, and resets time, input, screen, ads, keyboard and PlayerPrefs.
 		public static void NewScene(string playerPrefsPath = null)
 		{
-			foreach (GameObject go in objects.ToArray()) if (go.transform.parentValue == null) DestroyNow(go);
+			for (int pass = 0; pass < 5 && objects.Exists(g => !g.destroyed); pass++) // OnDestroy may create objects
+				foreach (GameObject go in objects.ToArray()) if (go.transform.parentValue == null) DestroyNow(go);
 			objects.Clear(); live.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); pending.Clear();
 			Resources.registered.Clear();
 			Time.Reset();
@@ -100,7 +101,7 @@ namespace UnityEngine
 
 		static MethodInfo Method(Type type, string name, int args)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + args;
+			var key = (type, name, args);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found)) return found;
 			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
