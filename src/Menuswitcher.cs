@@ -40,6 +40,9 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 	// The menu globe camera and the alliances a swipe steps through on the selection menu.
 	public NationRotations menuGlobe;
 	public UsedAlliances.AllianceName[] selectableAlliances;
+	// The title menu (after the splash) plays the title animation over dummy rockets.
+	public Titleanimation titleAnimation;
+	public IntroRocketLauncher introRockets;
 
 	private Queue<string[]> pendingAlerts = new Queue<string[]>();
 	private bool alertActive;
@@ -86,6 +89,39 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 				}
 			}
 		}
+		if (introRockets) {
+			introRockets.launching = menu == (int)MainMenus.Title_1a;
+		}
+		if (titleAnimation && menu == (int)MainMenus.Title_1a) {
+			titleAnimation.StartCoroutine(titleAnimation.Titleanim());
+		}
+	}
+
+	/// <summary>
+	/// The start button: starts the match chosen in PlayerSelection (again against the same enemies
+	/// when restarting), after resetting a match played before, with the HUD, the fog and input.
+	/// </summary>
+	public void Do_StartGame(bool isRestarting) {
+		GameModel game = Shell.Instance.Game;
+		if (game.GetPlayerAlliance() != null) {
+			game.ResetGame();
+		}
+		game.StartGame(isRestarting);
+		HUD.Instance.InitAndStart();
+		WriteFogAlpha.Instance.StartCoroutine(WriteFogAlpha.Instance.StartFog());
+		if (GetPlayerView()) {
+			playerView.SetPause(false);
+		}
+		Do_ToMenu((int)MainMenus.Game_2a);
+	}
+
+	/// <summary>
+	/// The fast play button: the game runs at FAST_PLAY_TIMESCALE until the button is pressed again
+	/// or a command changes the time scale (DisableFastPlay).
+	/// </summary>
+	public void Do_FastPlay() {
+		Time.timeScale = Time.timeScale >= AISettings.FAST_PLAY_TIMESCALE ? 1f : AISettings.FAST_PLAY_TIMESCALE;
+		Time.fixedDeltaTime = Time.timeScale * 0.02f;
 	}
 
 	/// <summary>
@@ -220,6 +256,10 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 
 	private void ShowResult(GameObject screen) {
 		Do_ToMenu((int)MainMenus.Results_3a);
+		// The results screen replaces the game, so the player view takes no more input.
+		if (GetPlayerView()) {
+			playerView.SetPause(true);
+		}
 		GameObject[] screens = { wonScreen, lostScreen, trueEndingScreen };
 		foreach (GameObject s in screens) {
 			if (s) {

@@ -523,7 +523,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		if (model.Arsenal.HasWeaponOfType(Weapon.WeaponType.ICBM)) {
 			hasICBM = true;
 		}
-		StartCoroutine(radjust.DrawTheLines (hasCruise, hasIRBM, hasICBM, model.Alliance.GetTechTree().Icbmupgrade, 
+		radjust.StartCoroutine(radjust.DrawTheLines (hasCruise, hasIRBM, hasICBM, model.Alliance.GetTechTree().Icbmupgrade, 
 		                                     !regularattack));
 
 		// With cruise missiles, enemy rockets and aircraft within 42 units get their interception

@@ -166,8 +166,7 @@ public class NRocket : Weapon, IWeapon
     }
     protected virtual void Explode(Vector3 position, bool reachedTargetPosition)
     {
-        // Every explosion, including each minirocket, adds to the game model's total damage, which
-        // is set only by the three-argument LaunchTo.
+        // Every explosion, including each minirocket, adds to the game model's total damage.
         myGameModel.AddTotalDamage();
         GameObject expl = Instantiate(explosion, position, transform.rotation) as GameObject;
         expl.transform.parent = introrock;
@@ -188,6 +187,7 @@ public class NRocket : Weapon, IWeapon
 
     public virtual void LaunchTo(Vector3 launchtarget)
     {
+        myGameModel = Shell.Instance.Game;
         target = launchtarget;
         _lerpPos = 0f;
         distVec = transform.position - launchtarget;

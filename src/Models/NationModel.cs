@@ -607,10 +607,10 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 		
 	void CleanUpAction()
 	{
-		// Destroyed and cobalt states survive the end of an action. Otherwise the nation returns
-		// to active, or to idle if it has no alliance.
+		// Destroyed states survive the end of an action. Otherwise the nation returns to active, or
+		// to idle if it has no alliance; under cobalt that is the state it returns to afterwards.
 		if(CurrentState != NationState.States.destroyed &&
-		   CurrentState != NationState.States.cobalt) {
+		   !(CurrentState == NationState.States.cobalt && cobaltStateMemory == NationState.States.destroyed)) {
 			if(Alliance != null) CurrentState = NationState.States.active;
 			else CurrentState = NationState.States.idle;
 		}

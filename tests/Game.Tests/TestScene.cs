@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,12 @@ namespace Game.Tests
 		{
 			PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
 			Driver.NewScene(PrefsPath);
+			// What Unity's domain reload does between play sessions: static lists and events of the last scene go.
+			const BindingFlags Static = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+			typeof(GameView).GetField("legacyAllianceCollection", Static).SetValue(null, null);
+			typeof(GameView).GetField("legacyNationCollection", Static).SetValue(null, null);
+			typeof(AI.Subcommandante).GetField("JumpOnFirstStrikeBandwagonEvent", Static).SetValue(null, null);
+			Models.UsedAlliances.GetInstance().Reset();
 		}
 	}
 }

@@ -136,9 +136,9 @@ namespace Evdarel.Billing {
 			btnWatchAdTM.Commit();
 
 			if(btnWatchAd) {
-				// Re-added here because the SetActive(false) below runs OnDisable, which removes
-				// one subscription.
-				btnWatchAd.OnClickUIItem += HandleOnClickUIItem;
+				// Removed here too (a Watch tap already removed it, Back did not), so that OnEnable
+				// leaves exactly one subscription on the next Show.
+				btnWatchAd.OnClickUIItem -= HandleOnClickUIItem;
 			}
 			gameObject.SetActive(false);
 		}

@@ -141,12 +141,16 @@ namespace UnityEngine
 		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
 	}
 
-	// Called from OnGUI; nothing is drawn and no button is ever pressed.
+	// Called from OnGUI; nothing is drawn. A button is pressed in the frame the left mouse button
+	// is released over it (GUI y runs down from the top of the screen).
 	public static class GUI
 	{
 		public static Color color { get; set; } = Color.white;
 		public static GUISkin skin { get; set; }
-		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text)
+		{
+			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+		}
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
