@@ -301,8 +301,9 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 	IEnumerator ExpandToSub(Agent agent, NationModel targetNation, TechTree techTree) {
 		// Example: a TimeToAquire of 10 becomes 30 against a destroyed nation.
 		float waitingTime = techTree.TimeToAquire;
-		// expanding to a destroyed country needs 3 times as long
-		if(targetNation.CurrentState == NationState.States.destroyed) {
+		// expanding to a destroyed country needs 3 times as long; its state already reads
+		// getaquired here, so a destroyed one is known by its health, as in CancelExpand
+		if(targetNation.Health <= 0) {
 			waitingTime *= 3;
 		}
 		// The expander visual only exists while the weapon display is unlocked. DestroyExpander
