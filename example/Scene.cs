@@ -13,7 +13,7 @@ using static Models.UsedAlliances;
 /// fields), inactive first, then activates them, Shell first. The map is procedural: three nations
 /// per alliance on a globe, each with its own colour on the selector texture.
 /// </summary>
-public static class Scene {
+public static partial class Scene {
 	public const float Radius = 45f;
 	public const int NationsPerAlliance = 3;
 	const int TexW = 256, TexH = 128;
@@ -250,6 +250,9 @@ public static class Scene {
 			}
 		}
 		Rend(selector, Mat("Selector", Color.white, selectorTex));
+
+		roots.Add(BuildOverlays(o));
+		roots.AddRange(BuildMenuScreens(o));
 
 		// Activation: Shell first, then everything its Start and the other scripts look up.
 		shellGO.SetActive(true);
@@ -560,7 +563,7 @@ public static class Scene {
 	static GameObject IronDome() {
 		GameObject go = Prefab("IronDome");
 		GameObject domeGO = Go("Dome", go.transform);
-		domeGO.transform.localScale = Vector3.one * 30f;
+		domeGO.transform.localScale = Vector3.one * 60f;
 		IronDome dome = domeGO.AddComponent<IronDome>();
 		dome.theDome = Go("Shield", domeGO.transform).transform;
 		dome.theTurrets = Go("Turrets", domeGO.transform).transform;
@@ -572,6 +575,7 @@ public static class Scene {
 		dome.particleFireFlash = effect;
 		GameObject crazy = Prefab("CrazyInterceptor");
 		Rocket_Intercept_Crazy c = crazy.AddComponent<Rocket_Intercept_Crazy>();
+		c.speed = 2f;
 		c.sinusHinge = Go("Sinus", crazy.transform).transform;
 		c.rotationHinge = Go("Roll", c.sinusHinge).transform;
 		c.rocket = Rend(Go("Model", c.rotationHinge));

@@ -22,6 +22,8 @@ namespace Game.Tests
 			typeof(GameView).GetField("legacyAllianceCollection", Static).SetValue(null, null);
 			typeof(GameView).GetField("legacyNationCollection", Static).SetValue(null, null);
 			typeof(AI.Subcommandante).GetField("JumpOnFirstStrikeBandwagonEvent", Static).SetValue(null, null);
+			typeof(HighlightController).GetField("HighlightEvent", Static).SetValue(null, null);
+			typeof(Satellite).GetProperty("SatelliteList", Static).SetValue(null, null);
 			Models.UsedAlliances.GetInstance().Reset();
 		}
 	}
