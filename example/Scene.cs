@@ -425,6 +425,10 @@ public static partial class Scene {
 			Button(research, "ResearchRequest" + i, o);
 		}
 		Button(research, "AbortResearch_", o);
+		for (int i = 0; i < 2; i++) {
+			int slot = i;
+			Button(research, "ResearchSuperWeapon" + i, o).OnClick += () => ms.Do_ResearchSuperWeapon(slot);
+		}
 		Transform results = ms.menus[(int)Menuswitcher.MainMenus.Results_3a].transform;
 		ms.wonScreen = o.Won = Go("Won", results);
 		ms.lostScreen = o.Lost = Go("Lost", results);

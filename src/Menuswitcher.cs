@@ -125,6 +125,22 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 	}
 
 	/// <summary>
+	/// The research menu's super weapon buttons: the player's chosen weapon in that slot (0 or 1)
+	/// is researched while the alliance has none assigned yet; the menu closes either way.
+	/// </summary>
+	public void Do_ResearchSuperWeapon(int slot) {
+		SuperWeaponTypes type = PlayerSelection.Instance.ChosenWeapons[slot];
+		AllianceModel alliance = Shell.Instance.Game.GetPlayerAlliance();
+		if (alliance.SuperWeaponManager.AssignedType == SuperWeaponTypes.NONE
+			&& alliance.GetTechTree().GetSuperWeaponState(type) == TechTreeSuperWeapon.WeaponStates.CanResearch) {
+			alliance.SuperWeaponManager.ResearchSuperWeapon(type);
+		}
+		if (GetPlayerView()) {
+			playerView.AbortResearch();
+		}
+	}
+
+	/// <summary>
 	/// A time scale raised to fast play goes back to normal speed; any other scale is left alone.
 	/// </summary>
 	public void DisableFastPlay() {

@@ -76,10 +76,18 @@ namespace Game.Tests
 			Assert.True(done(), "not done within " + seconds + " s, at " + Time.time + " " + scene.Menus.currentMenu);
 		}
 
-		// The research (as the research menu would start it), then the HUD button builds it.
+		// The research menu's button of the slot the weapon was chosen in.
+		void Research(SuperWeaponTypes type)
+		{
+			Assert.True(player.Select(player.Alliance.Nations.First()) && player.Click("SelectResearch_"));
+			Assert.True(player.Click("ResearchSuperWeapon" + Array.IndexOf(PlayerSelection.Instance.ChosenWeapons, type)));
+			Assert.Equal(PlayerView.Command.none, scene.Player.selectedcommand);
+		}
+
+		// The research, then the HUD button builds it.
 		void Ready(SuperWeaponTypes type)
 		{
-			player.Alliance.SuperWeaponManager.ResearchSuperWeapon(type);
+			Research(type);
 			RunUntil(() => State(type) == States.CanBuild, 125f);
 			Assert.True(player.Click("Do_NewSuperWeapon_"));
 			RunUntil(() => State(type) == States.CanUse, 95f);
@@ -108,11 +116,6 @@ namespace Game.Tests
 			}
 			Driver.SetMouseButton(0, false);
 			player.Step();
-		}
-
-		static IEnumerable<NationModel> AllNations
-		{
-			get { return GameView.GetAllNationViews().Select(v => v.GetModel()); }
 		}
 
 		[Fact]
@@ -299,7 +302,7 @@ namespace Game.Tests
 			Start(ByDistance.Last(), false, SuperWeaponTypes.TSAR, SuperWeaponTypes.COBALT);
 			Assert.False(HudEnabled);
 			Assert.Equal(new[] { "Superweapon_Idle", Text("14_locked") }, new[] { HudSprite, HudLabel });
-			player.Alliance.SuperWeaponManager.ResearchSuperWeapon(SuperWeaponTypes.TSAR);
+			Research(SuperWeaponTypes.TSAR);
 			Assert.Equal(Text("14_researching"), HudLabel);
 			Assert.Equal(SuperWeaponTypes.TSAR, PlayerSelection.Instance.ResearchedSuperWeapon);
 			RunUntil(() => State(SuperWeaponTypes.TSAR) == States.CanBuild, 125f);
