@@ -241,7 +241,9 @@ namespace Game.Tests
 		{
 			var unlocked = new List<AllianceName>();
 			UnlockManager.Instance.UnlockEvent += (s, e) => unlocked.Add(e.AllianceName);
-			Start(AllianceName.USA, 1, Farthest());
+			// The computer holds its turns (the game's pause): it takes no nation of the continent and
+			// fires nothing at the player's.
+			Start(AllianceName.USA, 1, Farthest()).PauseGame();
 			List<NationModel> continent = GameView.GetAllNationViews().Where(v => v.transform.parent.name == "02_Continent_SA").Select(v => v.GetModel()).ToList();
 			Assert.Equal(3, continent.Count);
 			while (continent.Any(n => n.Alliance != player.Alliance) && Time.time < 900f)

@@ -51,6 +51,13 @@ namespace Game.Tests
 			player.Run(1f);
 		}
 
+		// The computer holds its turns (the game's pause): it researches, builds and fires nothing of
+		// its own, e.g. no super weapon of its own at the player's nations.
+		void HoldComputer()
+		{
+			Shell.Instance.Game.PauseGame();
+		}
+
 		AllianceModel Enemy { get { return player.Game.GetAlliancesList().First(a => a.IsAI); } }
 
 		HUDButton Hud { get { return scene.Buttons["Do_NewSuperWeapon_"].GetComponent<HUDButton>(); } }
@@ -122,6 +129,7 @@ namespace Game.Tests
 		public void TsarDamagesTheCentreAndTheRingsAround()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.TSAR, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Ready(SuperWeaponTypes.TSAR);
 			NationModel target = Enemy.Nations[0];
 			var ring = Enemy.Nations.Where(n => n != target && n.NationName.StartsWith(Enemy.Name + "_")).ToList();
@@ -141,6 +149,7 @@ namespace Game.Tests
 		public void BomberCloaksBombsComesHomeAndFliesAgain()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.STEALTHBOMBER, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Ready(SuperWeaponTypes.STEALTHBOMBER);
 			Vector3 emblem = player.Alliance.GetEmblemTransform().position;
 			foreach (NationModel target in Enemy.Nations.Take(2).ToList())
@@ -178,11 +187,11 @@ namespace Game.Tests
 		public void CobaltStopsTheWorkOfTheNationsHitForItsDuration()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.COBALT, SuperWeaponTypes.TSAR);
+			HoldComputer();
 			Ready(SuperWeaponTypes.COBALT);
 			// Aimed at a nation that has just started a research.
-			NationModel target = null;
-			var idle = Enemy.Nations.Where(n => n.CurrentState != NationState.States.researching).ToList();
-			RunUntil(() => (target = idle.FirstOrDefault(n => n.CurrentState == NationState.States.researching)) != null, 90f);
+			NationModel target = Enemy.Nations.First(n => n.CurrentState == NationState.States.active);
+			target.Research(null, TechTree.Branches.MISSILE);
 			Fire(target.Position);
 			Assert.Equal(States.CanBuild, State(SuperWeaponTypes.COBALT));
 			RunUntil(() => target.CurrentState == NationState.States.cobalt, 15f);
@@ -237,6 +246,7 @@ namespace Game.Tests
 		public void InfiltratorsConquerTheTargetForTheAlliance()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.INFILTRATORS, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Ready(SuperWeaponTypes.INFILTRATORS);
 			NationModel target = Enemy.Nations[0];
 			Fire(target.Position);
@@ -252,6 +262,7 @@ namespace Game.Tests
 		public void SatelliteOrbitsFiresRechargesAndFiresAgain()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.SATELLITE, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Ready(SuperWeaponTypes.SATELLITE);
 			Fire(Enemy.Nations[0].Position);
 			Satellite sat = UnityEngine.Object.FindObjectOfType<Satellite>();
@@ -278,6 +289,7 @@ namespace Game.Tests
 		public void HypersonicIsMissedByInterceptorsAndDamagesOnImpact()
 		{
 			Start(ByDistance.First(), true, SuperWeaponTypes.HYPERSONIC, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Ready(SuperWeaponTypes.HYPERSONIC);
 			NationModel target = Enemy.Nations[0];
 			Fire(target.Position);
@@ -300,6 +312,7 @@ namespace Game.Tests
 		public void HudButtonFollowsTheWeaponStatesBehindTheAdGate()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.TSAR, SuperWeaponTypes.COBALT);
+			HoldComputer();
 			Assert.False(HudEnabled);
 			Assert.Equal(new[] { "Superweapon_Idle", Text("14_locked") }, new[] { HudSprite, HudLabel });
 			Research(SuperWeaponTypes.TSAR);
