@@ -42,14 +42,7 @@ public static class Program {
 		var player = new Player(scene) { AlertDelay = 30 };
 		player.Step();
 		UnlockManager.Instance.LoadState();
-		PlayerSelection ps = PlayerSelection.Instance;
-		ps.Reset();
-		ps.AllianceName = alliance;
-		ps.NumCPUEnemies = enemies;
-		ps.HardcoreMode = hardcore;
-		scene.Menus.Do_StartGame(false);
-
-		GameModel game = Shell.Instance.Game;
+		GameModel game = player.StartMatch(alliance, enemies, hardcore, null);
 		var inPlay = game.GetAlliancesList().ToList();
 		print("Match: " + alliance + " against " + (inPlay.Count - 1) + " computer alliances" + (hardcore ? ", hardcore" : ""));
 		foreach (AllianceModel a in inPlay) {
@@ -190,6 +183,22 @@ public class Player {
 		} else if (scene.Player.selectednation != null) {
 			Tap(scene.Player.selectednation.Position);
 		}
+	}
+
+	// The selection menu's choices, then the start button: again against the given enemies when
+	// there are some.
+	public GameModel StartMatch(AllianceName alliance, int enemies, bool hardcore, SuperWeaponTypes[] weapons, params AllianceName[] chosenEnemies) {
+		PlayerSelection ps = PlayerSelection.Instance;
+		ps.Reset();
+		ps.AllianceName = alliance;
+		ps.NumCPUEnemies = enemies;
+		ps.HardcoreMode = hardcore;
+		if (weapons != null) {
+			ps.ChosenWeapons = weapons;
+		}
+		Array.ForEach(chosenEnemies, ps.AddEnemyAllianceName);
+		scene.Menus.Do_StartGame(chosenEnemies.Length > 0);
+		return Game;
 	}
 
 	public bool Build(NationModel nation, int level) {

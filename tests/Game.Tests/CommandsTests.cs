@@ -34,13 +34,7 @@ namespace Game.Tests
 			var others = scene.Centres.Keys.Where(a => a != AllianceName.USA)
 				.OrderBy(a => (scene.Centres[a] - scene.Centres[AllianceName.USA]).sqrMagnitude);
 			UnlockManager.Instance.LoadState();
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.Reset();
-			ps.AllianceName = AllianceName.USA;
-			ps.NumCPUEnemies = 1;
-			ps.AddEnemyAllianceName(nearest ? others.First() : others.Last());
-			scene.Menus.Do_StartGame(true);
-			game = Shell.Instance.Game;
+			game = player.StartMatch(AllianceName.USA, 1, false, null, nearest ? others.First() : others.Last());
 			player.Step();
 			return game.GetAlliancesList().First(a => a.IsAI);
 		}

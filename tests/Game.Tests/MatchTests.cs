@@ -25,14 +25,7 @@ namespace Game.Tests
 		GameModel Start(AllianceName alliance, int enemies, bool hardcore, params AllianceName[] chosenEnemies)
 		{
 			UnlockManager.Instance.LoadState();
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.Reset();
-			ps.AllianceName = alliance;
-			ps.NumCPUEnemies = enemies;
-			ps.HardcoreMode = hardcore;
-			Array.ForEach(chosenEnemies, ps.AddEnemyAllianceName);
-			scene.Menus.Do_StartGame(chosenEnemies.Length > 0);
-			return Shell.Instance.Game;
+			return player.StartMatch(alliance, enemies, hardcore, null, chosenEnemies);
 		}
 
 		// The other alliances, nearest first.

@@ -55,14 +55,7 @@ namespace Game.Tests
 
 		GameModel Start(AllianceName alliance, int count, params AllianceName[] enemies)
 		{
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.Reset();
-			ps.AllianceName = alliance;
-			ps.NumCPUEnemies = count;
-			Array.ForEach(enemies, ps.AddEnemyAllianceName);
-			ps.ChosenWeapons = new[] { SuperWeaponTypes.TSAR, SuperWeaponTypes.STEALTHBOMBER };
-			scene.Menus.Do_StartGame(enemies.Length > 0);
-			return Shell.Instance.Game;
+			return player.StartMatch(alliance, count, false, new[] { SuperWeaponTypes.TSAR, SuperWeaponTypes.STEALTHBOMBER }, enemies);
 		}
 
 		// The enemy kept out of the way: the alliance farthest from both USA and South America.

@@ -41,13 +41,7 @@ namespace Game.Tests
 				UnityEngine.Object.FindObjectsOfType<AllianceView>().First(a => a.assignedAllianceName == enemy).legacyTechTreeStart = new int[4];
 			}
 			UnlockManager.Instance.LoadState();
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.Reset();
-			ps.AllianceName = AllianceName.USA;
-			ps.NumCPUEnemies = 1;
-			ps.AddEnemyAllianceName(enemy);
-			ps.ChosenWeapons = weapons;
-			scene.Menus.Do_StartGame(true);
+			player.StartMatch(AllianceName.USA, 1, false, weapons, enemy);
 			player.Run(1f);
 		}
 
