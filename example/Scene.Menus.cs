@@ -145,13 +145,7 @@ public static partial class Scene {
 		p.particleReady = Go("Ready", p.theSatelite.transform);
 		p.satAnimator = p.theSatelite.AddComponent<Animator>();
 		p.thePod = Go("Pod", p.theSatelite.transform);
-		GameObject detach = Prefab("SatellitePodDetach");
-		Rend(detach);
-		Rocket_fadeintoNothingness fade = detach.AddComponent<Rocket_fadeintoNothingness>();
-		fade.newMaterial = plain;
-		fade.fadetime = 2f;
-		fade.exhausts = new ParticleSystem[0];
-		p.theDetach = detach;
+		p.theDetach = PodDetach("SatellitePodDetach");
 		return go;
 	}
 }

@@ -328,6 +328,17 @@ public static partial class Scene {
 	}
 
 	// A tk2d button; the player's wired buttons are kept by name.
+	// The satellite's pod prefab: it detaches and fades away.
+	static GameObject PodDetach(string name) {
+		GameObject detach = Prefab(name);
+		Rend(detach);
+		Rocket_fadeintoNothingness fade = detach.AddComponent<Rocket_fadeintoNothingness>();
+		fade.newMaterial = plain;
+		fade.fadetime = 2f;
+		fade.exhausts = new ParticleSystem[0];
+		return detach;
+	}
+
 	static tk2dUIItem Button(Transform parent, string name, Objects o) {
 		tk2dUIItem b = Go(name, parent).AddComponent<tk2dUIItem>();
 		if (o != null) {
@@ -552,13 +563,7 @@ public static partial class Scene {
 		s.thePod = Go("Pod", s.theSatelite.transform);
 		s.laserSound = s.theSatelite.AddComponent<AudioSource>();
 		s.abschussWolke = effect;
-		GameObject detach = Prefab("PodDetach");
-		Rend(detach);
-		Rocket_fadeintoNothingness fade = detach.AddComponent<Rocket_fadeintoNothingness>();
-		fade.newMaterial = plain;
-		fade.fadetime = 2f;
-		fade.exhausts = new ParticleSystem[0];
-		s.theDetach = detach;
+		s.theDetach = PodDetach("PodDetach");
 		s.InterceptTargetGO = Ball(s.theSatelite.transform);
 		Go("Air", s.theSatelite.transform).tag = "air";
 		return go;
