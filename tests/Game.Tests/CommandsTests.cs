@@ -9,17 +9,12 @@ using static Models.UsedAlliances;
 namespace Game.Tests
 {
 	/// <summary>The player's commands, from a tap on the globe and clicks on the radial menu to their result.</summary>
-	public class CommandsTests : TestScene
+	public class CommandsTests : MatchScene
 	{
-		readonly Scene.Objects scene;
-		readonly Player player;
 		GameModel game;
 
 		public CommandsTests()
 		{
-			scene = Scene.Build();
-			player = new Player(scene);
-			player.Step();
 			// A player who has seen the tutorials: no hint pauses the input.
 			foreach (string key in Tutorial.Instance.TutorialKeys)
 			{

@@ -10,18 +10,8 @@ using static Models.UsedAlliances;
 namespace Game.Tests
 {
 	/// <summary>The start and the match jobs, through Shell, the scene builder and the player's input.</summary>
-	public class MatchTests : TestScene
+	public class MatchTests : MatchScene
 	{
-		readonly Scene.Objects scene;
-		readonly Player player;
-
-		public MatchTests()
-		{
-			scene = Scene.Build();
-			player = new Player(scene);
-			player.Step();
-		}
-
 		GameModel Start(AllianceName alliance, int enemies, bool hardcore, params AllianceName[] chosenEnemies)
 		{
 			UnlockManager.Instance.LoadState();

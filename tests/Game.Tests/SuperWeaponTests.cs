@@ -13,18 +13,8 @@ using States = AI.TechTreeSuperWeapon.WeaponStates;
 namespace Game.Tests
 {
 	/// <summary>The super weapons and the alliance highlight, used from the HUD as the player does.</summary>
-	public class SuperWeaponTests : TestScene
+	public class SuperWeaponTests : MatchScene
 	{
-		readonly Scene.Objects scene;
-		readonly Player player;
-
-		public SuperWeaponTests()
-		{
-			scene = Scene.Build();
-			player = new Player(scene);
-			player.Step();
-		}
-
 		// The other alliances by distance from the player's, nearest first.
 		AllianceName[] ByDistance
 		{

@@ -27,4 +27,18 @@ namespace Game.Tests
 			Models.UsedAlliances.GetInstance().Reset();
 		}
 	}
+
+	/// <summary>The scene as the start builds it, with the player at the screen; Shell has started.</summary>
+	public abstract class MatchScene : TestScene
+	{
+		protected readonly Scene.Objects scene;
+		protected readonly Player player;
+
+		protected MatchScene()
+		{
+			scene = Scene.Build();
+			player = new Player(scene);
+			player.Step();
+		}
+	}
 }
