@@ -41,8 +41,11 @@ public static class Program {
 		Scene.Objects scene = Scene.Build();
 		var player = new Player(scene) { AlertDelay = 30 };
 		player.Step();
-		UnlockManager.Instance.LoadState();
 		GameModel game = player.StartMatch(alliance, enemies, hardcore, null);
+		if (game == null) {
+			Console.Error.WriteLine("Alliance '" + alliance + "' is locked. Unlocked: " + string.Join(", ", names.Where(UnlockManager.Instance.IsAllianceUnlocked)) + ".");
+			return 2;
+		}
 		var inPlay = game.GetAlliancesList().ToList();
 		print("Match: " + alliance + " against " + (inPlay.Count - 1) + " computer alliances" + (hardcore ? ", hardcore" : ""));
 		foreach (AllianceModel a in inPlay) {
@@ -143,6 +146,13 @@ public class Player {
 		}
 	}
 
+	// Waits while the splash shows (it switches to the title when it ends).
+	public void PassSplash() {
+		while (Frames < 300 && UnityEngine.Object.FindObjectOfType<LoadingScreen>() != null) {
+			Step();
+		}
+	}
+
 	public void Run(float seconds) {
 		for (int i = 0; i < seconds / FrameStep; i++) {
 			Step();
@@ -185,14 +195,23 @@ public class Player {
 		}
 	}
 
-	// The selection menu's choices, then the start button: again against the given enemies when
-	// there are some.
+	// Past the splash, the selection menu's choices (swipes to the alliance, the enemy and hardcore
+	// buttons), then the start button: again against the given enemies when there are some. A
+	// locked alliance cannot be chosen: null.
 	public GameModel StartMatch(AllianceName alliance, int enemies, bool hardcore, SuperWeaponTypes[] weapons, params AllianceName[] chosenEnemies) {
+		PassSplash();
+		scene.Menus.Do_ToMenu((int)Menuswitcher.MainMenus.Select_1d);
 		PlayerSelection ps = PlayerSelection.Instance;
-		ps.Reset();
-		ps.AllianceName = alliance;
-		ps.NumCPUEnemies = enemies;
-		ps.HardcoreMode = hardcore;
+		for (int i = 0; i < scene.Menus.selectableAlliances.Length && ps.AllianceName != alliance; i++) {
+			scene.Menus.Do_SwipeR();
+		}
+		if (ps.AllianceName != alliance) {
+			return null;
+		}
+		scene.Buttons["Enemies" + enemies].SimulateClick();
+		if (hardcore) {
+			scene.Buttons["Hardcore"].SimulateClick();
+		}
 		if (weapons != null) {
 			ps.ChosenWeapons = weapons;
 		}

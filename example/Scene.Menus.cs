@@ -17,9 +17,10 @@ public static partial class Scene {
 		GameObject select = ms.menus[(int)Menuswitcher.MainMenus.Select_1d];
 		select.SetActive(false); // its scripts need the game model, so they wake when the menu opens
 
-		// Splash over the start menu, then the title with its animation; a tap on the title and the
-		// start menu's play button lead on to the selection.
-		LoadingScreen splash = Go("LoadingScreen", start).AddComponent<LoadingScreen>();
+		// Splash over the start menu (on the UI camera, which stays active), then the title with its
+		// animation; a tap on the title and the start menu's play button lead on to the selection,
+		// its credits button to the credits and back.
+		LoadingScreen splash = Go("LoadingScreen", ms.transform).AddComponent<LoadingScreen>();
 		splash.Meetload = new Texture2D(64, 48);
 		splash.blackmatte = new Texture2D(64, 48);
 		splash.fussverkehr = new Texture2D(64, 48);
@@ -37,6 +38,18 @@ public static partial class Scene {
 		ms.introRockets = (IntroRocketLauncher)Resources.FindObjectsOfTypeAll(typeof(IntroRocketLauncher))[0];
 		Button(title, "Touch", o).OnClick += () => ms.Do_ToMenu((int)Menuswitcher.MainMenus.Start_1b);
 		Button(start, "Play", o).OnClick += () => ms.Do_ToMenu((int)Menuswitcher.MainMenus.Select_1d);
+		Button(start, "Credits", o).OnClick += () => ms.Do_ToMenu((int)Menuswitcher.MainMenus.Credits_1c);
+		Button(ms.menus[(int)Menuswitcher.MainMenus.Credits_1c].transform, "CreditsBack", o).OnClick += () => ms.Do_ToMenu((int)Menuswitcher.MainMenus.Start_1b);
+		// In the match: pause and fast play; in the pause menu: resume and quit; on the results
+		// screen: play again against the same enemies, or back to the selection.
+		Transform match = ms.menus[(int)Menuswitcher.MainMenus.Game_2a].transform, pause = ms.menus[(int)Menuswitcher.MainMenus.Pause_2b].transform;
+		Transform results = ms.menus[(int)Menuswitcher.MainMenus.Results_3a].transform;
+		Button(match, "Pause", o).OnClick += ms.Do_PauseGame;
+		Button(match, "FastPlay", o).OnClick += ms.Do_FastPlay;
+		Button(pause, "Resume", o).OnClick += ms.Do_ResumeGame;
+		Button(pause, "Quit", o).OnClick += ms.Do_QuitGame;
+		Button(results, "PlayAgain", o).OnClick += () => ms.Do_StartGame(true);
+		Button(results, "BackToSelection", o).OnClick += () => ms.Do_ToMenu((int)Menuswitcher.MainMenus.Select_1d);
 
 		// Selection: the menu globe camera turned by swipes, spinning planet and moon.
 		GameObject globe = Go("MenuGlobe", select.transform);
@@ -46,6 +59,13 @@ public static partial class Scene {
 		ms.menuGlobe = rotations;
 		Go("Planet", select.transform).AddComponent<PlanetRotate>().speed = 10;
 		Go("Moon", select.transform).AddComponent<orbit>();
+
+		// The number of computer enemies (1 up to the other alliances) and hardcore mode.
+		for (int i = 1; i < ms.selectableAlliances.Length; i++) {
+			int number = i;
+			Button(select.transform, "Enemies" + number, o).OnClick += () => ms.Do_NumCPUEnemies(number);
+		}
+		Button(select.transform, "Hardcore", o).OnClick += ms.Do_Hardcore;
 
 		// The two super weapons, one button per weapon; OK starts the match.
 		SuperWeaponScreen sws = Go("SuperWeapons", select.transform).AddComponent<SuperWeaponScreen>();

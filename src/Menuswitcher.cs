@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using AI;
+using CydaNix;
 using FirstStrike.Alerts;
 using FirstStrike.Player;
 using Models;
@@ -29,6 +30,10 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 
 	// The time scale while a tutorial is read: nearly frozen, as for research.
 	private const float TUTORIAL_TIMESCALE = 0.01f;
+	// The analytics screen hit of each menu, by its number.
+	private static readonly string[][] SCREEN_HITS = { AnalyticsCommon.GUA_SCREEN_GAME, AnalyticsCommon.GUA_SCREEN_PAUSE,
+		AnalyticsCommon.GUA_SCREEN_RESULTS, AnalyticsCommon.GUA_SCREEN_SELECT, AnalyticsCommon.GUA_SCREEN_CREDITS,
+		AnalyticsCommon.GUA_SCREEN_START, AnalyticsCommon.GUA_SCREEN_TITLE, AnalyticsCommon.GUA_SCREEN_RESEARCH };
 
 	public MainMenus currentMenu;
 	public GameObject[] menus;
@@ -49,12 +54,17 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 	private bool tutorialPaused;
 	private float timeScaleBeforePause = 1f;
 	private bool playerWasPaused;
+	// The time scale and the player view's pause from before the pause menu opened.
+	private float timeScaleBeforeGamePause = 1f;
+	private bool playerWasPausedBeforeGamePause;
 	private PlayerView playerView;
 
 	void Start() {
 		if (Shell.Instance != null) {
 			Shell.Instance.AlertViewEvent += OnAlertViewEvent;
 		}
+		// The saved record (games, wins, conquests) decides what is unlocked before any menu is used.
+		UnlockManager.Instance.LoadState();
 		Do_ToMenu((int)currentMenu);
 	}
 
@@ -95,6 +105,38 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 		if (titleAnimation && menu == (int)MainMenus.Title_1a) {
 			titleAnimation.StartCoroutine(titleAnimation.Titleanim());
 		}
+		if (menu == (int)MainMenus.Select_1d) {
+			OpenSelection();
+		}
+		AnalyticsCommon.GUAScreenHit(SCREEN_HITS[menu]);
+	}
+
+	/// <summary>
+	/// A new selection starts from fresh choices: a match played before is reset (its super weapon
+	/// screen with it), the first unlocked alliance and one computer enemy are chosen.
+	/// </summary>
+	private void OpenSelection() {
+		GameModel game = Shell.Instance.Game;
+		if (game.GetPlayerAlliance() != null) {
+			game.ResetGame();
+		}
+		PlayerSelection.Instance.Reset();
+		PlayerSelection.Instance.NumCPUEnemies = 1;
+		StepAllianceSelection(1);
+	}
+
+	/// <summary>
+	/// The selection menu's buttons for the number of computer enemies.
+	/// </summary>
+	public void Do_NumCPUEnemies(int number) {
+		PlayerSelection.Instance.NumCPUEnemies = number;
+	}
+
+	/// <summary>
+	/// The selection menu's hardcore button turns hardcore mode on and off.
+	/// </summary>
+	public void Do_Hardcore() {
+		PlayerSelection.Instance.HardcoreMode = !PlayerSelection.Instance.HardcoreMode;
 	}
 
 	/// <summary>
@@ -106,13 +148,62 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 		if (game.GetPlayerAlliance() != null) {
 			game.ResetGame();
 		}
+		// A new match starts at normal speed, whatever a tutorial or the pause menu left.
+		tutorialPaused = false;
+		Time.timeScale = 1f;
+		Time.fixedDeltaTime = Time.timeScale * 0.02f;
 		game.StartGame(isRestarting);
+		PlayerSelection ps = PlayerSelection.Instance;
+		AnalyticsCommon.GUAEventHit(isRestarting ? AnalyticsCommon.GUA_EV_GAME_RESTART : AnalyticsCommon.GUA_EV_GAME_START);
+		AnalyticsCommon.GUACustomDimPlayerAlliance(AnalyticsCommon.GUA_CUST_DIM_PLAYER_ALLIANCE, ps.AllianceName.ToString());
+		AnalyticsCommon.GUACustomMetCPUEnemies(AnalyticsCommon.GUA_CUST_MET_ENEMIES, ps.NumCPUEnemies);
 		HUD.Instance.InitAndStart();
 		WriteFogAlpha.Instance.StartCoroutine(WriteFogAlpha.Instance.StartFog());
 		if (GetPlayerView()) {
 			playerView.SetPause(false);
 		}
 		Do_ToMenu((int)MainMenus.Game_2a);
+	}
+
+	/// <summary>
+	/// The pause button: opens the pause menu, pauses the game model and the player's input and
+	/// stops time, so rockets and builds wait too.
+	/// </summary>
+	public void Do_PauseGame() {
+		AnalyticsCommon.GUAEventHit(AnalyticsCommon.GUA_EV_GAME_PAUSE);
+		Shell.Instance.Game.PauseGame();
+		timeScaleBeforeGamePause = Time.timeScale;
+		Time.timeScale = 0f;
+		if (GetPlayerView()) {
+			playerWasPausedBeforeGamePause = playerView.GetPause();
+			playerView.SetPause(true);
+		}
+		Do_ToMenu((int)MainMenus.Pause_2b);
+	}
+
+	/// <summary>
+	/// The pause menu's resume button: the match goes on as it was before the pause.
+	/// </summary>
+	public void Do_ResumeGame() {
+		AnalyticsCommon.GUAEventHit(AnalyticsCommon.GUA_EV_GAME_RESUME);
+		Time.timeScale = timeScaleBeforeGamePause;
+		if (GetPlayerView()) {
+			playerView.SetPause(playerWasPausedBeforeGamePause);
+		}
+		Shell.Instance.Game.ResumeGame();
+		Do_ToMenu((int)MainMenus.Game_2a);
+	}
+
+	/// <summary>
+	/// The pause menu's quit button: the match is stopped and reset, and the selection opens at
+	/// normal speed.
+	/// </summary>
+	public void Do_QuitGame() {
+		AnalyticsCommon.GUAEventHit(AnalyticsCommon.GUA_EV_GAME_QUIT);
+		tutorialPaused = false;
+		Time.timeScale = 1f;
+		Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		Do_ToMenu((int)MainMenus.Select_1d);
 	}
 
 	/// <summary>
@@ -167,11 +258,20 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 		}
 		int count = selectableAlliances.Length;
 		int index = System.Array.IndexOf(selectableAlliances, PlayerSelection.Instance.AllianceName);
-		// With nothing selected yet, the first step lands on the first or the last alliance.
-		index = index < 0 ? (step > 0 ? 0 : count - 1) : ((index + step) % count + count) % count;
-		PlayerSelection.Instance.AllianceName = selectableAlliances[index];
-		if (menuGlobe) {
-			menuGlobe.RotateTo(selectableAlliances[index], 1f);
+		// With nothing selected yet, the first step lands on the first or the last unlocked alliance.
+		if (index < 0) {
+			index = step > 0 ? -1 : count;
+		}
+		// Locked alliances are stepped over.
+		for (int i = 0; i < count; i++) {
+			index = ((index + step) % count + count) % count;
+			if (UnlockManager.Instance.IsAllianceUnlocked(selectableAlliances[index])) {
+				PlayerSelection.Instance.AllianceName = selectableAlliances[index];
+				if (menuGlobe) {
+					menuGlobe.RotateTo(selectableAlliances[index], 1f);
+				}
+				return;
+			}
 		}
 	}
 	#endregion
@@ -206,8 +306,9 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 		tutorialPaused = false;
 		Time.timeScale = timeScaleBeforePause;
 		Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		// The results screen keeps input off.
 		if (GetPlayerView()) {
-			playerView.SetPause(playerWasPaused);
+			playerView.SetPause(playerWasPaused || currentMenu == MainMenus.Results_3a);
 		}
 		ShowNextAlert();
 	}

@@ -28,7 +28,6 @@ namespace Game.Tests
 		{
 			var others = scene.Centres.Keys.Where(a => a != AllianceName.USA)
 				.OrderBy(a => (scene.Centres[a] - scene.Centres[AllianceName.USA]).sqrMagnitude);
-			UnlockManager.Instance.LoadState();
 			game = player.StartMatch(AllianceName.USA, 1, false, null, nearest ? others.First() : others.Last());
 			player.Step();
 			return game.GetAlliancesList().First(a => a.IsAI);

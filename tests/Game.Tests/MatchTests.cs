@@ -14,7 +14,6 @@ namespace Game.Tests
 	{
 		GameModel Start(AllianceName alliance, int enemies, bool hardcore, params AllianceName[] chosenEnemies)
 		{
-			UnlockManager.Instance.LoadState();
 			return player.StartMatch(alliance, enemies, hardcore, null, chosenEnemies);
 		}
 

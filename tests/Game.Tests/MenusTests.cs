@@ -27,23 +27,23 @@ namespace Game.Tests
 			scene = Scene.Build();
 			player = new Player(scene);
 			player.Step();
-			UnlockManager.Instance.LoadState();
 		}
 
-		// The USA against one alliance (the nearest or the farthest); tutorials already seen.
-		GameModel StartMatch(bool nearest)
+		static void TutorialsSeen()
 		{
 			foreach (string key in Tutorial.Instance.TutorialKeys)
 			{
 				CydaNix.PlayerPrefsCommon.SetInt(key, 0);
 			}
 			Tutorial.Instance.InitPlayerPrefsCommon();
+		}
+
+		// The USA against one alliance (the nearest or the farthest); tutorials already seen.
+		GameModel StartMatch(bool nearest)
+		{
+			TutorialsSeen();
 			var others = scene.Centres.Keys.Where(a => a != AllianceName.USA).OrderBy(a => (scene.Centres[a] - scene.Centres[AllianceName.USA]).sqrMagnitude);
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.AllianceName = AllianceName.USA;
-			ps.NumCPUEnemies = 1;
-			ps.AddEnemyAllianceName(nearest ? others.First() : others.Last());
-			Menus.Do_StartGame(true);
+			player.StartMatch(AllianceName.USA, 1, false, null, nearest ? others.First() : others.Last());
 			player.Step();
 			return player.Game;
 		}
@@ -177,32 +177,140 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlayerTapsFromTheTitleThroughAMatchItsRestartAndQuitToANewMatch()
+		{
+			Build();
+			TutorialsSeen();
+			Func<string[], bool> click = names => names.All(player.Click);
+			// The splash switches to the title at 5 s and is gone at 6 s.
+			LoadingScreen splash = Object.FindObjectOfType<LoadingScreen>();
+			RunUntil(() => Menus.currentMenu == Menuswitcher.MainMenus.Title_1a, 6f);
+			player.Run(1.1f);
+			Assert.True(splash == null);
+			Assert.True(click(new[] { "Touch", "Credits", "CreditsBack", "Play" }));
+			// Two left swipes: Western Europe, then over the locked alliances to Kazakhstan.
+			PlayerSelection ps = PlayerSelection.Instance;
+			Menus.menuGlobe.swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.Left });
+			Menus.menuGlobe.swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.Left });
+			Assert.Equal(AllianceName.Kazakhstan, ps.AllianceName);
+			Assert.True(click(new[] { "Enemies2", "Hardcore", "SuperWeapon_TSAR", "SuperWeapon_COBALT", "SuperWeaponsOK" }));
+			GameModel game = player.Game;
+			var enemies = game.GetAlliancesList().Where(a => a.IsAI).Select(a => a.Name).ToList();
+			Assert.Equal(2, enemies.Count);
+			Assert.True(ps.HardcoreMode);
+
+			// The pause stops time (a build waits) and input; resume goes on as before.
+			NationModel nation = player.Alliance.Nations[0];
+			Assert.True(player.Build(nation, 1) && player.Click("Pause"));
+			float paused = Time.time;
+			player.Run(15f);
+			Assert.Equal(GameModel.State.Paused, game.GetGameState());
+			Assert.Equal(Menuswitcher.MainMenus.Pause_2b, Menus.currentMenu);
+			Assert.Equal(paused, Time.time);
+			Assert.True(scene.Player.GetPause());
+			Assert.True(player.Click("Resume"));
+			Assert.Equal(GameModel.State.Resumed, game.GetGameState());
+			Assert.False(scene.Player.GetPause());
+			player.Run(1f);
+			Assert.Equal(NationState.States.building, nation.CurrentState);
+
+			while (!player.MatchOver && Time.time < 1200f)
+			{
+				Program.Turn(player);
+				player.Run(3f);
+			}
+			// Play again against the same enemies; then pause and quit to a fresh selection.
+			Assert.True(click(new[] { "PlayAgain" }));
+			Assert.Equal(enemies, game.GetAlliancesList().Where(a => a.IsAI).Select(a => a.Name));
+			Assert.True(click(new[] { "Pause", "Quit" }));
+			Assert.Equal(Menuswitcher.MainMenus.Select_1d, Menus.currentMenu);
+			Assert.Null(game.GetPlayerAlliance());
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(new object[] { AllianceName.USA, 1, false, 0 }, new object[] { ps.AllianceName, ps.NumCPUEnemies, ps.HardcoreMode, ps.EnemyAllianceNameList.Count });
+			Assert.True(click(new[] { "SuperWeapon_TSAR", "SuperWeapon_COBALT", "SuperWeaponsOK" }));
+			Assert.Equal(2, game.GetAlliancesList().Count);
+			Assert.Single(ps.EnemyAllianceNameList);
+
+			// Each menu shown, start, restart, pause, resume and quit reach the analytics.
+			var hits = Analytics.gua.hits;
+			Assert.Subset(hits.Where(h => h.StartsWith("t=screenview")).Select(h => h.Substring(h.LastIndexOf('=') + 1)).ToHashSet(),
+				new[] { "Title_1a", "Start_1b", "Credits_1c", "Select_1d", "Game_2a", "Pause_2b", "Results_3a" }.ToHashSet());
+			Assert.Equal(new[] { "Start", "Pause", "Resume", "GameOver", "Restart", "Pause", "Quit", "Start" },
+				hits.Where(h => h.Contains("&ec=Game&")).Select(h => h.Split("&ea=")[1].Split('&')[0]));
+			Assert.Contains(hits, h => h.Contains("Kazakhstan"));
+		}
+
+		[Fact]
+		public void SavedRecordIsLoadedAtTheStartAndDecidesWhichAlliancesCanBeChosen()
+		{
+			CydaNix.PlayerPrefsCommon.SetInt("playedUSA", 4);
+			CydaNix.PlayerPrefsCommon.SetInt("wonUSA", 2);
+			Build();
+			Assert.Equal(4, UnlockManager.Instance.playedUSA);
+			Assert.Null(player.StartMatch(AllianceName.Brasil, 1, false, null));
+			Assert.Equal(AllianceName.Russia, player.StartMatch(AllianceName.Russia, 1, false, null).GetPlayerAlliance().Name);
+		}
+
+		[Fact]
+		public void ResultsKeepInputOffThroughATutorialAndANewMatchStartsAtNormalSpeed()
+		{
+			Build();
+			player.AlertDelay = int.MaxValue;
+			GameModel game = player.StartMatch(AllianceName.USA, 1, false, null);
+			RunUntil(() => Object.FindObjectOfType<AlertView>() != null, 10f);
+			Assert.Equal(0.01f, Time.timeScale);
+			// The match ends as the game over model ends it, while the tutorial is read.
+			game.StopGame();
+			Menus.ShowGamoverLostAnimation();
+			player.AlertDelay = 0;
+			RunUntil(() => Object.FindObjectOfType<AlertView>() == null, 5f);
+			Assert.True(scene.Player.GetPause());
+			// A tutorial pause left over does not slow the next match.
+			Menus.Do_TutorialPause();
+			Assert.True(player.Click("PlayAgain"));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(scene.Player.GetPause());
+			// The next tutorial pauses again.
+			Menus.Do_TutorialPause();
+			Assert.Equal(0.01f, Time.timeScale);
+		}
+
+		[Fact]
 		public void MenuGlobeZoomsInSpinsAndSwipesStepTheAllianceSelection()
 		{
 			Build();
+			player.PassSplash();
+			Assert.True(scene.Buttons["Touch"].SimulateClick());
 			Assert.True(scene.Buttons["Play"].SimulateClick());
 			Assert.Equal(Menuswitcher.MainMenus.Select_1d, Menus.currentMenu);
+			// The selection opens on the first unlocked alliance, the globe turning to it.
+			Assert.Equal(AllianceName.USA, PlayerSelection.Instance.AllianceName);
 			NationRotations globe = Menus.menuGlobe;
 			Transform planet = GameObject.Find("Planet").transform, moon = GameObject.Find("Moon").transform;
 			player.Step();
-			float far = globe.transform.position.magnitude, yaw = globe.transform.eulerAngles.y;
+			player.Run(1.2f);
+			Assert.InRange(Turn(36.8f, globe.transform.eulerAngles.x), -2f, 0.5f);
+			Assert.InRange(Turn(8.3f, globe.transform.eulerAngles.y), -2f, 0.5f);
+			float far = globe.transform.position.magnitude, yaw = globe.transform.eulerAngles.y, spin = planet.eulerAngles.y, orbit = moon.eulerAngles.y;
 			player.Run(1f);
 			// 90 units closer and 3 degrees further round each second; planet and moon spin.
 			Assert.InRange(far - globe.transform.position.magnitude, 85f, 95f);
 			Assert.InRange(Turn(yaw, globe.transform.eulerAngles.y), -3.2f, -2.8f);
-			Assert.InRange(Turn(0f, planet.eulerAngles.y), 9f, 11f);
-			Assert.InRange(Turn(0f, moon.eulerAngles.y), 4.5f, 5.5f);
+			Assert.InRange(Turn(spin, planet.eulerAngles.y), 9f, 11f);
+			Assert.InRange(Turn(orbit, moon.eulerAngles.y), 4.5f, 5.5f);
 
+			// Swipes step through the unlocked alliances only.
 			SwipeRecognizer swiper = globe.swiper;
-			Assert.True(swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.UpperLeft }));
-			Assert.Equal(AllianceName.USA, PlayerSelection.Instance.AllianceName);
-			player.Run(1.2f);
-			Assert.InRange(Turn(36.8f, globe.transform.eulerAngles.x), -2f, 0.5f);
-			Assert.InRange(Turn(8.3f, globe.transform.eulerAngles.y), -2f, 0.5f);
-			swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.LowerRight });
-			Assert.Equal(AllianceName.Kazakhstan, PlayerSelection.Instance.AllianceName);
+			Func<FingerGestures.SwipeDirection, AllianceName> swipe = d =>
+			{
+				Assert.True(swiper.Feed(new SwipeGesture { Direction = d }));
+				return PlayerSelection.Instance.AllianceName;
+			};
+			Assert.Equal(AllianceName.WesternEurope, swipe(FingerGestures.SwipeDirection.UpperLeft));
+			Assert.Equal(AllianceName.Kazakhstan, swipe(FingerGestures.SwipeDirection.Left));
+			Assert.Equal(AllianceName.WesternEurope, swipe(FingerGestures.SwipeDirection.LowerRight));
 			swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.Up });
-			Assert.Equal(AllianceName.Kazakhstan, PlayerSelection.Instance.AllianceName);
+			Assert.Equal(AllianceName.WesternEurope, PlayerSelection.Instance.AllianceName);
 
 			player.Run(30f);
 			Assert.Equal(300f, globe.transform.position.magnitude, 2);
@@ -219,11 +327,8 @@ namespace Game.Tests
 			{
 				Build();
 				PlayerSelection ps = PlayerSelection.Instance;
-				ps.NumCPUEnemies = 1;
 				scene.Buttons["Play"].SimulateClick();
 				player.Step();
-				Menus.menuGlobe.swiper.Feed(new SwipeGesture { Direction = FingerGestures.SwipeDirection.Left });
-				Assert.Equal(AllianceName.USA, ps.AllianceName);
 				SuperWeaponScreen screen = Object.FindObjectOfType<SuperWeaponScreen>();
 				Func<string, bool> click = w => scene.Buttons["SuperWeapon" + w].SimulateClick();
 				Assert.Equal("Select a super weapon", screen.weaponName[0].text);

@@ -27,11 +27,9 @@ namespace Game.Tests
 
 		public OverlaysTests()
 		{
-			Fresh();
 			scene = Scene.Build();
 			player = new Player(scene);
 			player.Step();
-			UnlockManager.Instance.LoadState(); // the app's start
 		}
 
 		public void Dispose()
@@ -39,18 +37,6 @@ namespace Game.Tests
 			Driver.NewScene(PrefsPath);
 			Fresh();
 			Environment.SetEnvironmentVariable("UNITY_WWW_MAP", null);
-		}
-
-		// What a new run of the app starts from: no unlock progress in memory, unseen tutorials, no recording.
-		static void Fresh()
-		{
-			object fresh = Activator.CreateInstance(typeof(UnlockManager), true);
-			foreach (FieldInfo f in typeof(UnlockManager).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				f.SetValue(UnlockManager.Instance, f.GetValue(fresh));
-			}
-			Tutorial.Instance.InitPlayerPrefsCommon();
-			Everyplay.StopRecording();
 		}
 
 		GameModel Start(AllianceName alliance, int count, params AllianceName[] enemies)

@@ -30,7 +30,6 @@ namespace Game.Tests
 				scene.Nations.Where(n => n.legacyAllianceName == enemy).ToList().ForEach(n => n.legacyNumWeaponsOfType = new[] { 0, 0, 0 });
 				UnityEngine.Object.FindObjectsOfType<AllianceView>().First(a => a.assignedAllianceName == enemy).legacyTechTreeStart = new int[4];
 			}
-			UnlockManager.Instance.LoadState();
 			player.StartMatch(AllianceName.USA, 1, false, weapons, enemy);
 			player.Run(1f);
 		}
@@ -376,17 +375,18 @@ namespace Game.Tests
 			UnityEngine.Object.FindObjectsOfType<AllianceView>().First(a => a.assignedAllianceName == AllianceName.USA).legacyTechTreeStart = new[] { 1, 0, 2, 0 };
 			scene.Nations.Where(n => n.legacyAllianceName == AllianceName.USA).ToList().ForEach(n => n.legacyNumWeaponsOfType = new[] { 4, 0, 0 });
 			var steps = new Dictionary<AllianceModel, List<States>>();
-			UnlockManager.Instance.LoadState();
-			PlayerSelection ps = PlayerSelection.Instance;
-			ps.Reset();
-			ps.AllianceName = AllianceName.USA;
-			ps.NumCPUEnemies = 6;
-			ps.ChosenWeapons = new[] { SuperWeaponTypes.TSAR, SuperWeaponTypes.COBALT };
 			Func<AllianceModel, bool> used = a => steps[a].SkipWhile(s => s != States.CanUse).Count() > 1;
 			AllianceModel user = null;
 			for (int match = 0; match < 5 && user == null; match++)
 			{
-				scene.Menus.Do_StartGame(match > 0);
+				if (match == 0)
+				{
+					player.StartMatch(AllianceName.USA, 6, false, new[] { SuperWeaponTypes.TSAR, SuperWeaponTypes.COBALT });
+				}
+				else
+				{
+					scene.Menus.Do_StartGame(true);
+				}
 				// The views keep their models over a restart: each is followed once.
 				foreach (AllianceModel a in player.Game.GetAlliancesList().Where(a => a.IsAI && !steps.ContainsKey(a)))
 				{

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -25,6 +26,19 @@ namespace Game.Tests
 			typeof(HighlightController).GetField("HighlightEvent", Static).SetValue(null, null);
 			typeof(Satellite).GetProperty("SatelliteList", Static).SetValue(null, null);
 			Models.UsedAlliances.GetInstance().Reset();
+			Fresh();
+		}
+
+		// What a new run of the app starts from: no unlock progress in memory, unseen tutorials, no recording.
+		protected static void Fresh()
+		{
+			object fresh = Activator.CreateInstance(typeof(UnlockManager), true);
+			foreach (FieldInfo f in typeof(UnlockManager).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				f.SetValue(UnlockManager.Instance, f.GetValue(fresh));
+			}
+			Tutorial.Instance.InitPlayerPrefsCommon();
+			Everyplay.StopRecording();
 		}
 	}
 
