@@ -210,10 +210,10 @@ namespace Models {
 				// With one sample this is just that interval.
 				_userInteractionMedian = userInteractionInterval.Sum()/l;
 			} else {
-				userInteractionInterval.Sort();
+				List<float> sorted = userInteractionInterval.OrderBy(i => i).ToList();
 				// For an even count this is the mean of the two middle values; for example, with 4
 				// sorted intervals 1, 2, 4, 9 the result is (4 + 2) / 2 = 3.
-				_userInteractionMedian = userInteractionInterval.ElementAt(l/2) + userInteractionInterval.ElementAt((l-1)/2);
+				_userInteractionMedian = sorted.ElementAt(l/2) + sorted.ElementAt((l-1)/2);
 				_userInteractionMedian /= 2;
 			}
 		}

@@ -56,11 +56,7 @@ namespace Models {
 					// The game is stopped before the flag is set, and the flag then blocks
 					// repeated triggers.
 					inTrueEnding =  true;
-					if (MenuSwitcherRelayEvent != null) {
-						MenuSwitcherRelayArgs args = new MenuSwitcherRelayArgs();
-						args.Type = MenuSwitcherRelayArgs.RelayTypes.ShowTrueEnding;
-						MenuSwitcherRelayEvent(this, args);
-					}										
+					TrueEnding();
 				}
 			}
 		}
@@ -78,6 +74,7 @@ namespace Models {
 		
 		protected override void HandleGameStateStarted() {
 			currentMode = GameOverMode.NONE;
+			inTrueEnding = false;
 		}
 		
 		private void Won () {
@@ -108,6 +105,7 @@ namespace Models {
 		private void TrueEnding () {
 			currentMode = GameOverMode.TrueEnding;
 			GameOverCleanups();
+			unlockManager.foundTrueEnding = true;
 			unlockManager.SaveState();
 			
 			AnalyticsCommon.GUAEventHit(AnalyticsCommon.GUA_EV_GAME_OVER_TRUE_ENDING);

@@ -82,14 +82,13 @@ namespace Game.Tests
 			Assert.All(GameView.GetAllNationViews(), nv => Assert.Null(nv.GetModel().Alliance));
 		}
 
-		[Fact]
-		public void ComputerPaceFollowsThePlayersTaps()
+		// Taps one of the player's nations count times, each after apart seconds.
+		void Taps(int count, float apart)
 		{
-			GameModel game = Start(AllianceName.USA, 1, false);
-			for (int taps = 0; taps < 6;)
+			for (int taps = 0; taps < count;)
 			{
 				float last = Time.time;
-				while (Time.time < last + 2.2f)
+				while (Time.time < last + apart)
 				{
 					player.Step();
 				}
@@ -99,10 +98,49 @@ namespace Game.Tests
 				}
 				player.Cancel();
 			}
+		}
+
+		[Fact]
+		public void ComputerPaceFollowsThePlayersTaps()
+		{
+			GameModel game = Start(AllianceName.USA, 1, false);
+			Taps(6, 2.2f);
 			// Taps 2.2 s apart make the pace 2.2 s, varied by a quarter (the normal default is 3.25 s).
 			for (int i = 0; i < 100; i++)
 			{
 				Assert.InRange(game.GetActionDelay(), 1.5f, 2.9f);
+			}
+		}
+
+		[Fact]
+		public void ComputerPaceSpeedsUpAgainAfterSlowPlay()
+		{
+			GameModel game = Start(AllianceName.USA, 1, false);
+			Taps(5, 4f);
+			Taps(5, 0.5f);
+			// The last five taps are quick: the pace is the normal minimum of 2 s, varied by a quarter.
+			for (int i = 0; i < 100; i++)
+			{
+				Assert.InRange(game.GetActionDelay(), 1.5f, 2.5f);
+			}
+		}
+
+		[Fact]
+		public void MatchesWithNoRocketsLeftReachTheTrueEndingEachTime()
+		{
+			for (int match = 0; match < 2; match++)
+			{
+				GameModel game = Start(AllianceName.USA, 1, false);
+				int hits = Analytics.gua.hits.Count;
+				foreach (NationModel n in game.GetAlliancesList().SelectMany(a => a.Nations))
+				{
+					n.Arsenal.Clear();
+				}
+				game.CheckForTrueEnding();
+				Assert.Equal(GameModel.State.Stopped, game.GetGameState());
+				Assert.True(scene.TrueEnding.activeSelf);
+				Assert.Contains("t=event&ec=Game&ea=GameOver&el=TrueEnding", Analytics.gua.hits.Skip(hits));
+				Assert.Equal(1, PlayerPrefsCommon.GetInt("foundTrueEnding", 0));
 			}
 		}
 
