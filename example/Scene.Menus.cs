@@ -90,13 +90,6 @@ public static partial class Scene {
 		loc.prefix = loc.suffix = " / ";
 		loc.locPrefix = "04_M_win";
 		loc.locSuffix = "v13_04_HC_win";
-		// The alert view's body is a word-wrapped prefab text that switches its own font.
-		foreach (string prefab in new[] { "AlertView", "AlertViewMobile" }) {
-			tk2dTextMesh body = ((GameObject)Resources.Load(prefab)).GetComponent<AlertView>().text;
-			body.formatting = true;
-			body.wordWrapWidth = 768;
-			body.gameObject.AddComponent<PrefabFontSwitcher>();
-		}
 
 		// The attack rings' shadows show only when a ring is drawn.
 		foreach (GameObject shadow in ((GraphicsManager)Resources.FindObjectsOfTypeAll(typeof(GraphicsManager))[0])._attackRings.GetComponent<ringadjuster>().shadows) {

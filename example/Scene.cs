@@ -454,6 +454,10 @@ public static partial class Scene {
 		AlertView av = go.AddComponent<AlertView>();
 		av.headline = Text(go.transform, "Headline");
 		av.text = Text(go.transform, "Text");
+		// The body is a word-wrapped text that switches its own font.
+		av.text.formatting = true;
+		av.text.wordWrapWidth = 768;
+		av.text.gameObject.AddComponent<PrefabFontSwitcher>();
 		av.btnLabel = Text(go.transform, "ButtonLabel");
 		av.btn = Button(go.transform, "Button", null);
 		av.image = Rend(Go("Image", go.transform));

@@ -31,8 +31,8 @@ public class FontSwitcher : MonoBehaviour
 	
 	void Start()
 	{
-		// Also finds inactive and not yet loaded text meshes, so hidden UI gets the right font
-		// too.
+		// Also finds inactive text meshes and those of prefabs already loaded, so hidden UI gets
+		// the right font too.
 		tk2dTextMesh[] textMeshes = Resources.FindObjectsOfTypeAll(typeof(tk2dTextMesh)) as tk2dTextMesh[];
 		SetFontOnTextMeshes(textMeshes);
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -406,6 +407,27 @@ namespace Game.Tests
 			player.Step();
 			Assert.Null(UnityEngine.Object.FindObjectOfType<AlertView>());
 			Assert.Equal(new[] { true, false, true, false }, active);
+		}
+
+		[Fact]
+		public void AlertBodyTakesTheNarrowerRussianWrapWhenTheAppStartsInRussian()
+		{
+			CultureInfo culture = CultureInfo.CurrentUICulture;
+			CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
+			try
+			{
+				// The app starts again, in Russian.
+				NewScene();
+				new Player(Scene.Build()).Step();
+				Shell.Instance.ShowAlertView("Incoming!", "A weapon is on its way.");
+				AlertView alert = UnityEngine.Object.FindObjectOfType<AlertView>();
+				Assert.Same(FontSwitcher.Instance.ruWhite, alert.text.font);
+				Assert.Equal(640, alert.text.wordWrapWidth);
+			}
+			finally
+			{
+				CultureInfo.CurrentUICulture = culture;
+			}
 		}
 
 		[Fact]

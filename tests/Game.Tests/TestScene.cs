@@ -16,6 +16,12 @@ namespace Game.Tests
 		protected TestScene()
 		{
 			PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
+			NewScene();
+		}
+
+		/// <summary>An empty scene, as a new start of the app finds it.</summary>
+		protected void NewScene()
+		{
 			Driver.NewScene(PrefsPath);
 			// What Unity's domain reload does between play sessions: static lists and events of the last scene go.
 			const BindingFlags Static = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;

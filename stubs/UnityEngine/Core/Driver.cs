@@ -39,7 +39,7 @@ namespace UnityEngine
 			for (int pass = 0; pass < 5 && objects.Exists(g => !g.destroyed); pass++) // OnDestroy may create objects
 				foreach (GameObject go in objects.ToArray()) if (go.transform.parentValue == null) DestroyNow(go);
 			objects.Clear(); live.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); pending.Clear();
-			Resources.registered.Clear();
+			Resources.registered.Clear(); Resources.loaded.Clear();
 			Time.Reset();
 			frame = 0;
 			Input.Reset();
@@ -247,11 +247,19 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
+		// As in Unity: the tree's behaviours are all disabled, then all destroyed, and its components stay reachable until then.
 		static void DestroyTree(GameObject go)
 		{
 			if (go.destroyed) return;
-			foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour) Teardown((MonoBehaviour)c);
-			foreach (Transform t in go.transform.children.ToArray()) DestroyTree(t.go);
+			MonoBehaviour[] tree = go.GetComponentsInChildren<MonoBehaviour>(true);
+			foreach (MonoBehaviour mb in tree) Deactivate(mb);
+			foreach (MonoBehaviour mb in tree) Teardown(mb);
+			MarkDestroyed(go);
+		}
+
+		static void MarkDestroyed(GameObject go)
+		{
+			foreach (Transform t in go.transform.children.ToArray()) MarkDestroyed(t.go);
 			foreach (Component c in go.components) c.destroyed = true;
 			go.destroyed = true;
 			go.wasActive = false;
@@ -262,26 +270,25 @@ namespace UnityEngine
 			if (mb.destroyed) return;
 			Deactivate(mb);
 			if (mb.awoken) Call(mb, "OnDestroy");
-			mb.destroyed = true;
 			CancelInvoke(mb, null);
 			StopAll(mb);
 		}
 
 		// ---- lookup ----
 
-		// Components (and GameObjects) of a type: active scene objects, or (all) every object including prefabs and registered assets.
+		// Components (and GameObjects) of a type: active scene objects, or (all) every object including prefabs and the registered assets loaded.
 		internal static Object[] Find(Type type, bool all)
 		{
 			var found = new List<Object>();
 			foreach (GameObject go in objects)
 			{
-				if (go.destroyed || (!all && !go.activeInHierarchy)) continue;
+				if (go.destroyed || (!all && !go.activeInHierarchy) || (all && Resources.Unloaded(go.transform.root.gameObject))) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);
 				foreach (Component c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
 			}
 			if (all)
 				foreach (Object o in Resources.registered.Values)
-					if (o && type.IsInstanceOfType(o) && !found.Exists(x => ReferenceEquals(x, o))) found.Add(o);
+					if (o && !Resources.Unloaded(o) && type.IsInstanceOfType(o) && !found.Exists(x => ReferenceEquals(x, o))) found.Add(o);
 			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
 			found.CopyTo(result);
 			return result;

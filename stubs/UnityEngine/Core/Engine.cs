@@ -70,11 +70,12 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
+		internal static readonly HashSet<Object> loaded = new HashSet<Object>(); // in memory once the game loads them, as in Unity
 
 		public static Object Load(string path)
 		{
 			Object o;
-			if (registered.TryGetValue(path, out o) && o) return o;
+			if (registered.TryGetValue(path, out o) && o) { loaded.Add(o); return o; }
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
 			string dir = Path.GetDirectoryName(file);
 			if (!Directory.Exists(dir)) return null;
@@ -84,6 +85,7 @@ namespace UnityEngine
 			return null;
 		}
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Driver.Find(type, true); }
+		internal static bool Unloaded(Object o) { return registered.ContainsValue(o) && !loaded.Contains(o); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 }
