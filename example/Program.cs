@@ -201,6 +201,10 @@ public class Player {
 	public GameModel StartMatch(AllianceName alliance, int enemies, bool hardcore, SuperWeaponTypes[] weapons, params AllianceName[] chosenEnemies) {
 		PassSplash();
 		scene.Menus.Do_ToMenu((int)Menuswitcher.MainMenus.Select_1d);
+		// The selection shows until the title's last dummy rocket has landed.
+		do {
+			Step();
+		} while (UnityEngine.Object.FindObjectOfType<RocketDummy>() != null);
 		PlayerSelection ps = PlayerSelection.Instance;
 		for (int i = 0; i < scene.Menus.selectableAlliances.Length && ps.AllianceName != alliance; i++) {
 			scene.Menus.Do_SwipeR();

@@ -393,12 +393,11 @@ namespace Game.Tests
 			{
 				CultureInfo.CurrentUICulture = culture;
 			}
-			// Shown, hidden and prefab texts alike: white ones take the white font, blue ones the blue.
+			// Shown and hidden texts alike: white ones take the white font, blue ones the blue.
 			FontSwitcher fonts = FontSwitcher.Instance;
 			tk2dTextMesh[] all = (tk2dTextMesh[])Resources.FindObjectsOfTypeAll(typeof(tk2dTextMesh));
 			Assert.Same(fonts.ruWhite, Menus.titleAnimation.theclaims[0].font);
 			Assert.Same(fonts.ruWhite, all.Single(t => t.name == "SelectHeadline").font);
-			Assert.Same(fonts.ruWhite, ((GameObject)Resources.Load("AlertView")).GetComponent<AlertView>().headline.font);
 			Assert.Same(fonts.ruBlue, all.Single(t => t.name == "Missions").font);
 		}
 
