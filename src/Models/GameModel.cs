@@ -103,12 +103,13 @@ namespace Models {
 		public void ResetGame () {
 			// A paused game is stopped first, so the interaction handler and the repeating invoke
 			// are released before reset.
-			if (_gameState == State.Paused) {
-				StopGame();
-			}
-			// Weapons in flight or built belong to the match being reset (see IWeapon).
+			// Weapons in flight or built belong to the match being reset (see IWeapon); they go
+			// while still active.
 			foreach (IWeapon weapon in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IWeapon>()) {
 				weapon.Reset();
+			}
+			if (_gameState == State.Paused) {
+				StopGame();
 			}
 			UpdateGameState(State.Reset);
 			userInteractionInterval = new List<float>();

@@ -129,6 +129,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BomberInFlightEndsWithTheMatchThePlayerQuits()
+		{
+			Start(ByDistance.Last(), false, SuperWeaponTypes.STEALTHBOMBER, SuperWeaponTypes.COBALT);
+			HoldComputer();
+			Ready(SuperWeaponTypes.STEALTHBOMBER);
+			Fire(Enemy.Nations[0].Position);
+			StealthBomber bomber = UnityEngine.Object.FindObjectOfType<StealthBomber>();
+			player.Run(2f);
+			Assert.True(bomber != null);
+			Assert.True(player.Click("Pause") && player.Click("Quit"));
+			Assert.True(bomber == null);
+		}
+
+		[Fact]
 		public void BomberCloaksBombsComesHomeAndFliesAgain()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.STEALTHBOMBER, SuperWeaponTypes.COBALT);
