@@ -148,10 +148,7 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 		if (game.GetPlayerAlliance() != null) {
 			game.ResetGame();
 		}
-		// A new match starts at normal speed, whatever a tutorial or the pause menu left.
-		tutorialPaused = false;
-		Time.timeScale = 1f;
-		Time.fixedDeltaTime = Time.timeScale * 0.02f;
+		NormalSpeed();
 		game.StartGame(isRestarting);
 		PlayerSelection ps = PlayerSelection.Instance;
 		AnalyticsCommon.GUAEventHit(isRestarting ? AnalyticsCommon.GUA_EV_GAME_RESTART : AnalyticsCommon.GUA_EV_GAME_START);
@@ -200,10 +197,17 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 	/// </summary>
 	public void Do_QuitGame() {
 		AnalyticsCommon.GUAEventHit(AnalyticsCommon.GUA_EV_GAME_QUIT);
+		NormalSpeed();
+		Do_ToMenu((int)MainMenus.Select_1d);
+	}
+
+	/// <summary>
+	/// A new match or the selection runs at normal speed, whatever a tutorial or the pause menu left.
+	/// </summary>
+	private void NormalSpeed() {
 		tutorialPaused = false;
 		Time.timeScale = 1f;
 		Time.fixedDeltaTime = Time.timeScale * 0.02f;
-		Do_ToMenu((int)MainMenus.Select_1d);
 	}
 
 	/// <summary>
