@@ -13,7 +13,7 @@ using static Models.UsedAlliances;
 /// Arguments: [alliance] [number of computer enemies] [hardcore on|off], default USA 3 off.
 /// </summary>
 public static class Program {
-	const int MaxEnemies = 10, FrameLimit = 30 * 60 * 30; // the frame limit is 30 minutes at 30 frames a second
+	const int MaxEnemies = 11, FrameLimit = 30 * 60 * 30; // the frame limit is 30 minutes at 30 frames a second
 
 	public static int Main(string[] args) {
 		AllianceName[] names = Enum.GetValues(typeof(AllianceName)).Cast<AllianceName>().Where(a => a != AllianceName.NOTSET).ToArray();

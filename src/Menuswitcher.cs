@@ -112,15 +112,16 @@ public class Menuswitcher : MonoBehaviour, IMenuSwitcher {
 	}
 
 	/// <summary>
-	/// A new selection starts from fresh choices: a match played before is reset (its super weapon
-	/// screen with it), the first unlocked alliance and one computer enemy are chosen.
+	/// A new selection starts from fresh choices: they are cleared before a match played before is
+	/// reset (its super weapon screen with it, so OK stays off), the first unlocked alliance and one
+	/// computer enemy are chosen.
 	/// </summary>
 	private void OpenSelection() {
 		GameModel game = Shell.Instance.Game;
+		PlayerSelection.Instance.Reset();
 		if (game.GetPlayerAlliance() != null) {
 			game.ResetGame();
 		}
-		PlayerSelection.Instance.Reset();
 		PlayerSelection.Instance.NumCPUEnemies = 1;
 		StepAllianceSelection(1);
 	}

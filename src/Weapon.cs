@@ -27,6 +27,8 @@ public class Weapon : MonoBehaviour {
         }
     }
     public void Reset() {
+        // Destroy is deferred: disabled, the weapon runs no Update on the reset nations meanwhile.
+        enabled = false;
         Destroy();
     }
     protected virtual void Destroy() {

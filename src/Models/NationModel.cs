@@ -537,7 +537,7 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 	public void OnRocketDisarmed()
 	{
 		CleanUpAction();
-		if(MenuSwitcherRelayEvent != null) {
+		if(MenuSwitcherRelayEvent != null && Alliance != null) {
 			var args = new MenuSwitcherRelayArgs();
 			args.Type = MenuSwitcherRelayArgs.RelayTypes.RequestAlert;
 			args.Alert = new ArsenalReductionAlert(Alliance.Name.ToString());

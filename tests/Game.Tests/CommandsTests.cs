@@ -143,6 +143,9 @@ namespace Game.Tests
 				player.Step();
 			}
 			Assert.Contains(enemy.Nations, n => n.CurrentState == NationState.States.disarming);
+			// A nation taken from its alliance while disarming: the cancelled disarm ends quietly.
+			NationModel disarming = enemy.Nations.First(n => n.CurrentState == NationState.States.disarming);
+			Assert.DoesNotContain("Exception", Errors(() => { enemy.LooseNation(disarming); player.Run(0.5f); }));
 		}
 
 		void Expand(NationModel nation, NationModel target)

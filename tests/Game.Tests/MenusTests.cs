@@ -227,6 +227,7 @@ namespace Game.Tests
 			Assert.Null(game.GetPlayerAlliance());
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(new object[] { AllianceName.USA, 1, false, 0 }, new object[] { ps.AllianceName, ps.NumCPUEnemies, ps.HardcoreMode, ps.EnemyAllianceNameList.Count });
+			Assert.False(player.Click("SuperWeaponsOK"));
 			Assert.True(click(new[] { "SuperWeapon_TSAR", "SuperWeapon_COBALT", "SuperWeaponsOK" }));
 			Assert.Equal(2, game.GetAlliancesList().Count);
 			Assert.Single(ps.EnemyAllianceNameList);

@@ -129,7 +129,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BomberInFlightEndsWithTheMatchThePlayerQuits()
+		public void BomberAndRocketInFlightEndQuietlyWithTheMatchThePlayerQuits()
 		{
 			Start(ByDistance.Last(), false, SuperWeaponTypes.STEALTHBOMBER, SuperWeaponTypes.COBALT);
 			HoldComputer();
@@ -138,8 +138,13 @@ namespace Game.Tests
 			StealthBomber bomber = UnityEngine.Object.FindObjectOfType<StealthBomber>();
 			player.Run(2f);
 			Assert.True(bomber != null);
-			Assert.True(player.Click("Pause") && player.Click("Quit"));
-			Assert.True(bomber == null);
+			// A rocket near a free nation asks each frame for its alliance, until the match is quit.
+			NationModel from = player.Alliance.Nations[0];
+			NationModel free = GameView.GetAllNationViews().Select(v => v.GetModel()).First(n => n.Alliance == null && (n.Position - from.Position).magnitude < 40f && from.CheckAttackPossibility(n.Position));
+			Assert.True(player.Attack(from, free));
+			NRocket rocket = UnityEngine.Object.FindObjectsOfType<NRocket>().Single(r => r.firingNation == from);
+			Assert.DoesNotContain("Exception", Errors(() => Assert.True(player.Click("Pause") && player.Click("Quit"))));
+			Assert.True(bomber == null && rocket == null);
 		}
 
 		[Fact]

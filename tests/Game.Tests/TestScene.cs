@@ -35,6 +35,23 @@ namespace Game.Tests
 			Fresh();
 		}
 
+		/// <summary>What the engine prints to standard error (warnings, errors, exceptions) while act runs.</summary>
+		protected static string Errors(Action act)
+		{
+			TextWriter was = Console.Error;
+			var errors = new StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				act();
+			}
+			finally
+			{
+				Console.SetError(was);
+			}
+			return errors.ToString();
+		}
+
 		// What a new run of the app starts from: no unlock progress in memory, unseen tutorials, no recording.
 		protected static void Fresh()
 		{
