@@ -54,8 +54,9 @@ public class AlertView : MonoBehaviour {
 		btnLabel.Commit();
 		image.material.mainTexture = img;
 		this.buttonAction = buttonAction;
-		// Subscribed once per SetContent. OnBtnClick and OnDestroy remove it, so one click fires
-		// buttonAction once.
+		// Removed before it is added, so it is subscribed once however often SetContent runs.
+		// OnBtnClick and OnDestroy remove it, so one click fires buttonAction once.
+		btn.OnClickUIItem -= OnBtnClick;
 		btn.OnClickUIItem += OnBtnClick;
 	}
 	

@@ -132,9 +132,9 @@ public class AllianceView : MonoBehaviour, IAllianceView, IObserver
         //Flicker Effect end
 
         float fadeinalpha = 0.0f;
-        // Dividing by timeScale keeps the fade at about one real second whatever the game speed,
-        // e.g. at timeScale 2 each frame adds half its game time.
-        for (float i = 0; i < infade; i += Time.deltaTime / Time.timeScale)
+        // The unscaled frame time keeps the fade at about one real second whatever the game
+        // speed, paused too.
+        for (float i = 0; i < infade; i += Time.unscaledDeltaTime)
         {
             fadeinalpha = i / infade;
             materialHighlighter.color = new Color(materialHighlighter.color.r, materialHighlighter.color.g, materialHighlighter.color.b, fadeinalpha);
@@ -150,7 +150,7 @@ public class AllianceView : MonoBehaviour, IAllianceView, IObserver
             yield return new WaitForEndOfFrame();
 
         float fadeoutalpha = 0.0f;
-        for (float i = 0; i < outfade; i += Time.deltaTime / Time.timeScale)
+        for (float i = 0; i < outfade; i += Time.unscaledDeltaTime)
         {
             fadeoutalpha = i / outfade;
             materialHighlighter.color = new Color(materialHighlighter.color.r, materialHighlighter.color.g, materialHighlighter.color.b, 1.0f - fadeoutalpha);

@@ -82,9 +82,9 @@ public class IronDome : MonoBehaviour, IWeapon, ISuperWeapon
 				if (i<domesTrans.Length-1) {yield return new WaitForSeconds(0.1f);}
 			}
 
-			if (targetQueue.Count>0){targetQueue.Dequeue();}
 			// Waits longer for tougher targets: health 2 waits 1.1 s before taking the next head.
 			yield return new WaitForSeconds(0.1f+itshealth*0.5f);
+			if (targetQueue.Count>0){targetQueue.Dequeue();}
 
 			if (targetQueue.Count>0)
 			{	
@@ -226,6 +226,16 @@ public class IronDome : MonoBehaviour, IWeapon, ISuperWeapon
 	}
 
 	
+	bool IsQueued(Transform theTransform)
+	{
+		foreach (IronDomeTarget curTarget in targetQueue) { //for each target in queue
+			if (curTarget.theTransform == theTransform) { //already registered
+				return true;
+			}
+		}
+		return false;
+	}
+	
 	public void KillAlerts()
 	{
 		if (targetQueue.Count>0)
@@ -247,27 +257,19 @@ public class IronDome : MonoBehaviour, IWeapon, ISuperWeapon
 					float sqrDistance = Vector3.SqrMagnitude(transform.position - myRocketPosition);
 					// Rockets are taken only if inside the dome, not already flagged and fired by
 					// another alliance.
-					if (sqrDistance <= sqrDomeRadius && !entry.ReturnRocket.IsFlaggedForInterception && entry.ReturnRocket.firingNation.Alliance != myAlliance){ // if in iron dome and not targets then register
-						foreach (IronDomeTarget curTarget in targetQueue) { //for each target in queue
-							if (curTarget.theTransform == entry.ReturnRocket.transform) { //not already registered
-								// Finding a rocket already queued returns from Update, ending the
-								// whole scan for this interval, including the aircraft check and
-								// the lifetime check below.
-								return; //skip this frame (can't break...)
-							}
-						}						
+					if (sqrDistance <= sqrDomeRadius && !entry.ReturnRocket.IsFlaggedForInterception && entry.ReturnRocket.firingNation.Alliance != myAlliance && !IsQueued(entry.ReturnRocket.transform)){ // if in iron dome and not targets then register
 						RegisterTarget(entry.ReturnRocket.gameObject, entry.ReturnRocket.Health);
 					}
 				}
 			}
 			
 			// Aircraft found near the dome through the first nation of this alliance are queued
-			// each scan without a duplicate check.
+			// once, as the rockets are.
 			foreach(KeyValuePair<GameObject,float> entry1 in myAlliance.Nations[0].GetAircrafts(transform.position)) 
 			{
 				Aircraft theGameP = entry1.Key.GetComponentInParent<Aircraft>();
 				
-				if (theGameP!=null)
+				if (theGameP!=null && !IsQueued(entry1.Key.transform))
 				{	
 					RegisterTarget(entry1.Key,theGameP.Health);
 				}

@@ -49,9 +49,8 @@ public class LookUpTextureColor : MonoBehaviour {
 		RaycastHit hit;
 		// Slight possible trouble when just placing (0,1000,0) below a nation on the "planetcam"
 		LayerMask mask = (1 << 9);
-		// The ray points from the position toward the world origin; the mask is passed where
-		// Raycast expects maxDistance.
-		if (!Physics.Raycast(worldposition, -worldposition, out hit, mask)) return null;
+		// The ray points from the position toward the world origin, of any length.
+		if (!Physics.Raycast(worldposition, -worldposition, out hit, Mathf.Infinity, mask)) return null;
 		
 		if (hit.collider.gameObject.tag=="selector") {
 			Renderer current = hit.collider.GetComponent<Renderer>();
@@ -73,11 +72,10 @@ public class LookUpTextureColor : MonoBehaviour {
 	public NationModel MakeColorCast(Vector2 mouseposition) {
 		int layermask = 9;
 		int layermask2 = 1;
-		// Layers 9 and 1 give a mask of 514, though this overload takes it as maxDistance, not a
-		// layer mask.
+		// Layers 9 and 1 give a mask of 514.
 		int mask = (1 << layermask)|(1 << layermask2);
 		RaycastHit hit;
-		if (!Physics.Raycast(mycam.ScreenPointToRay(mouseposition), out hit, mask)) return null;
+		if (!Physics.Raycast(mycam.ScreenPointToRay(mouseposition), out hit, Mathf.Infinity, mask)) return null;
 		
 		if (hit.collider.gameObject.tag=="selector") {
 			Renderer current = hit.collider.GetComponent<Renderer>();

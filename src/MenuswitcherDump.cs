@@ -33,7 +33,7 @@ public class MenuswitcherDump : MonoBehaviour
             // Deleting first ensures each dump replaces the previous one.
             File.Delete(finalFileName);
         }
-        StreamWriter writer = File.CreateText(finalFileName);
+        using StreamWriter writer = File.CreateText(finalFileName);
 
         // GetFields with no flags returns public instance and static fields, so the IsPublic check
         // always passes. Sorting by name keeps dumps comparable.
@@ -59,8 +59,8 @@ public class MenuswitcherDump : MonoBehaviour
                 {
                     line += "A\t" + fi.GetValue(ms);
                     line += "\n";
-                    // A null array field throws here.
-                    Array a = (fi.GetValue(ms) as Array);
+                    // A null array field is dumped as an empty one.
+                    Array a = (fi.GetValue(ms) as Array) ?? Array.CreateInstance(fi.FieldType.GetElementType(), 0);
                     line += "\t---ElementTypes: " + a.GetType().GetElementType().ToString();
                     line += "\n";
                     line += "\t---ArrayLength: " + a.Length;
@@ -95,7 +95,7 @@ public class MenuswitcherDump : MonoBehaviour
                 written++;
             }
         }
-        // An exception thrown earlier leaves the writer unclosed.
+        // The using declaration closes the writer too when an exception is thrown earlier.
         writer.Close();
         Debug.Log("wrote " + written + " lines to " + String.Format(fileName, ms.name));
     }

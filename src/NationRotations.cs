@@ -47,7 +47,7 @@ public class NationRotations : GameStatusListenerMonoBehaviour
 			currentRotation = Vector3.Lerp(startRotation, targetRotation, (1 / rotateTime) * currentRotateTime);
 			// Dividing by timeScale keeps the turn at real-time speed when the game is slowed; a
 			// timeScale of 0 gives an infinite step.
-			currentRotateTime += Time.deltaTime / Time.timeScale;
+			currentRotateTime += Time.unscaledDeltaTime;
 			Apply();
 			if (currentRotateTime >= rotateTime)
 			{
@@ -63,7 +63,7 @@ public class NationRotations : GameStatusListenerMonoBehaviour
 		{
 			// The idle spin runs on top of an active turn, so a turn ends slightly off-target
 			// unless idle rotation is switched off.
-			currentRotation = new Vector3(currentRotation.x, currentRotation.y += Time.deltaTime * rotationSpeed / Time.timeScale, currentRotation.z);
+			currentRotation = new Vector3(currentRotation.x, currentRotation.y += Time.unscaledDeltaTime * rotationSpeed, currentRotation.z);
 			Apply();
 		}
 	}

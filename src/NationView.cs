@@ -90,6 +90,11 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		SetupGameStatusListener();
 	}
 
+	void OnDestroy()
+	{
+		TearDownGameStatusListener();
+	}
+
 	/// <summary>
 	/// Unsubscribes before dropping the model so the old model no longer calls UpdateMaterials on
 	/// this view. SetUpModel then creates a fresh model and binds it.
@@ -238,6 +243,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		if (buildAgent != null) {
 			buildAgent.OnCurrentActFailed ();
 		}
+		buildCoroutine = null;
 		buildAgent = null;
 	}
 	
@@ -281,6 +287,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		if (disarmAgent != null) {
 			disarmAgent.OnCurrentActFailed ();
 		}
+		disarmCoroutine = null;
 		disarmAgent = null;
 	}
 	
@@ -325,8 +332,8 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 				buildprogress.Updatepercentage(1/waitingTime * waiting);
 			}
 			yield return new WaitForEndOfFrame();
-			expandCoroutine = null;
 		}
+		expandCoroutine = null;
 		DestroyExpander();
 		// Only a nation with no alliance can be acquired. Otherwise null is passed to OnExpanded,
 		// which reports an expansion with no gain.
@@ -368,6 +375,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 				expandTargetNation.CurrentState = NationState.States.destroyed;
 			}
 		}
+		expandCoroutine = null;
 		expandTargetNation = null;
 		expandAgent = null;
 	}
@@ -400,12 +408,10 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 				buildprogress.Updatepercentage(1/waitingTime * waiting);
 			}
 			yield return new WaitForEndOfFrame();
-			// This runs after each frame's wait, so researchCoroutine is null by the time the loop
-			// finishes.
-			researchCoroutine = null;
 		}
 		techTree.UpdateResearch(branch);
 		model.OnReseached();
+		researchCoroutine = null;
 		researchAgent = null;
 	}
 
@@ -414,6 +420,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		if (researchAgent != null) {
 			researchAgent.OnCurrentActFailed ();
 		}
+		researchCoroutine = null;
 		researchAgent = null;
 	}
 
@@ -464,6 +471,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 		if (cooldownAgent != null) {
 			cooldownAgent.OnCurrentActFailed ();
 		}
+		cooldownCoroutine = null;
 		cooldownAgent = null;
 	}
 

@@ -49,7 +49,7 @@ public class Paratrooper : Aircraft, IWeapon, ISuperWeapon
 		
 		// Flight length is the straight distance from the alliance emblem to the target; the
 		// outbound and return loops each advance 10 units per second along it.
-		Vector3 distvec=launchtarget-firingNation.Alliance.GetEmblemTransform().position;
+		Vector3 distvec=launchtarget-alliance.GetEmblemTransform().position;
 		distance=distvec.magnitude;
 
 		StartCoroutine(AnimateFlightPath(launchtarget));
@@ -116,9 +116,9 @@ public class Paratrooper : Aircraft, IWeapon, ISuperWeapon
 
 				    Quaternion lastbomberrotation = thebomber.rotation;
 				
-				// On the way back the lookahead is a tenth behind, since the slerp now runs from
-				// target to start.
-				transform.rotation=Quaternion.Slerp(QuatRotationEnd,QuatRotationStart,Mathf.Max(0.0f,normtime-0.1f));
+				// On the way back the slerp runs from target to start, and the lookahead is again a
+				// tenth ahead on it.
+				transform.rotation=Quaternion.Slerp(QuatRotationEnd,QuatRotationStart,Mathf.Min(1.0f,normtime+0.1f));
 				bombertarget=thebomber.position;
 				
 	    	

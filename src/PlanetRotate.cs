@@ -12,6 +12,6 @@ public class PlanetRotate : MonoBehaviour
 
     void Update()
     {
-        transform.Rotate(transform.up * Time.deltaTime * speed);
+        transform.Rotate(Vector3.up * Time.deltaTime * speed);
     }
 }

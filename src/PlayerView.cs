@@ -84,6 +84,10 @@ public class PlayerView : GameStatusListenerMonoBehaviour, IObserver, IPlayerVie
         this.radialmenu = Shell.Instance.Radialmenu.transform;
     }
 
+    private void OnDestroy() {
+        this.TearDownGameStatusListener();
+    }
+
 
 
 

@@ -12,6 +12,7 @@ public class PrefabFontSwitcher : MonoBehaviour {
 		fontSwitcher = FindObjectOfType<FontSwitcher>();
 		if(fontSwitcher==null) {
 			Debug.LogWarning("PrefabFontSwitcher can't find Fontswitcher");
+			return;
 		}
 
 		myTextMesh = GetComponent<tk2dTextMesh>();

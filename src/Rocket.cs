@@ -243,9 +243,8 @@ public class NRocket : Weapon, IWeapon
         while (time < delaytime)
         {
             yield return new WaitForEndOfFrame();
-            // Divides by timeScale so the delay is in real time, not game time; a timeScale of 0
-            // divides by zero.
-            time += Time.deltaTime / Time.timeScale;
+            // The unscaled frame time makes the delay real time, not game time.
+            time += Time.unscaledDeltaTime;
         }
 
         GameObject smoke = Instantiate(startsmoke, transform.position, transform.rotation) as GameObject;
@@ -464,8 +463,8 @@ public class RocketDummy : NRocket, IWeapon
 
 
             // Duplicates the base end-of-flight check; started is already false if the base
-            // exploded this frame.
-            if (_lerpPos >= 0.98f)
+            // exploded this frame, and then it explodes nothing again.
+            if (started && _lerpPos >= 0.98f)
             {
                 started = false;
                 if (openanim)

@@ -130,7 +130,7 @@ public override void Awake()
                 // still damaged but never warned.
                 if (thetarget != lastNationTargeted && thetarget.Alliance != null)
                 {
-                    thetarget.Alliance.GetPlayer().ReportAttackWarning(targetNation, this);
+                    thetarget.Alliance.GetPlayer().ReportAttackWarning(thetarget, this);
                     lastNationTargeted = thetarget;
                 }
 				

@@ -253,7 +253,7 @@ public class SattelitePath : MonoBehaviour {
 			if (targetNationEuler.x > 90) {
 				targetNationEuler = new Vector3 (targetNationEuler.x - 360, targetNationEuler.y, targetNationEuler.z);
 			}
-			if (targetNationEuler.x > 90) {
+			if (myAllianceEuler.x > 90) {
 				myAllianceEuler = new Vector3 (myAllianceEuler.x - 360, myAllianceEuler.y, myAllianceEuler.z);
 			}
 

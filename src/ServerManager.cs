@@ -18,10 +18,9 @@ public class ServerManager : MonoBehaviour
 	    
     private static ServerManager _instance;
     /// <summary>
-    /// The epoch is Local, and DateTime subtraction ignores Kind, so timestamps count from local
-    /// midnight 1970, not from UTC.
+    /// Midnight 1970 in UTC, from which unix timestamps count.
     /// </summary>
-    private static readonly DateTime UnixEpoch= new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
+    private static readonly DateTime UnixEpoch= new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 	#endregion
     #region EVENTS
 	/// <summary>
@@ -43,9 +42,13 @@ public class ServerManager : MonoBehaviour
 	#endregion
     #region UNITY FUNCTIONS
     void Awake(){
-        // Only the first Awake sets Instance. Later copies still persist but are never returned.
+        // Only the first Awake sets Instance and persists. A later copy, from loading the scene
+        // again, is destroyed.
         if(_instance == null){
             _instance = this;
+        } else {
+            Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(this);
     }   
@@ -61,8 +64,8 @@ public class ServerManager : MonoBehaviour
     /// </summary>
     /// <returns>The current unix timestamp as double value!</returns>
     public static double GetCurrentUnixTimestampSeconds(){
-        // When DateTime.Now is one day past the local epoch, this returns 86400.0.
-        return (DateTime.Now - UnixEpoch).TotalSeconds;
+        // When DateTime.UtcNow is one day past the epoch, this returns 86400.0.
+        return (DateTime.UtcNow - UnixEpoch).TotalSeconds;
     }
     /// <summary>
     /// Gets the Datetime from unix timestamp seconds.
@@ -71,7 +74,7 @@ public class ServerManager : MonoBehaviour
     /// <param name="seconds">The seconds.</param>
     public static DateTime DateTimeFromUnixTimestampSeconds(double seconds){
         // This is the inverse of GetCurrentUnixTimestampSeconds. For example, 86400 gives 2 Jan
-        // 1970 00:00 in the same local Kind.
+        // 1970 00:00 UTC.
         return UnixEpoch.AddSeconds(seconds);
     }
 	#endregion

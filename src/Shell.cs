@@ -78,10 +78,13 @@ public sealed class Shell : MonoBehaviour {
     #region UNITY FUNCTIONS
     void Awake(){
 		DontDestroyOnLoad(this);
-		// DontDestroyOnLoad runs before this check, so every copy persists. Only the first becomes
-		// Instance.
+		// Only the first copy becomes Instance. A later one, from loading the scene again, is
+		// destroyed before it sets anything up.
 		if (_instance == null){
             _instance = this;
+        } else {
+            Destroy(gameObject);
+            return;
         }
 		
         // Runs in Awake so UiCam, Menuswitcher and Radialmenu are set before any other object's

@@ -166,7 +166,7 @@ public class StealthBomber : Aircraft, IWeapon,ISuperWeapon {
 	        Vector3 bombertarget = Vector3.zero;
             float normtime = (1 / distance) * i;
 			Quaternion lastbomberrotation = thebomber.rotation;
-				transform.rotation = Quaternion.Slerp(QuatRotationEnd, QuatRotationStart, Mathf.Max(0f,normtime-0.1f));
+				transform.rotation = Quaternion.Slerp(QuatRotationEnd, QuatRotationStart, Mathf.Min(1,normtime+0.1f));
 				bombertarget = thebomber.position;
 			transform.rotation = Quaternion.Slerp(QuatRotationEnd, QuatRotationStart,normtime);
 			thebomber.LookAt(bombertarget,transform.forward);

@@ -29,6 +29,10 @@ public class SuperWeaponManagerView : Models.GameStatusListenerMonoBehaviour, IS
 		SetupGameStatusListener();
 	}
 
+	private void OnDestroy() {
+		TearDownGameStatusListener();
+	}
+
 	public SuperWeaponManagerModel GetModel() {
 		return model;
 	}

@@ -157,9 +157,8 @@ public sealed class UnlockManager
 		unlockedKazakhstan = true;
 		
 		
-		// Reset to false on every load even though SaveState writes this key; the stored value is
-		// never read back here.
-		hasAccessToMailLockedAlliance = false;
+		// The grant that SaveState writes is read back, as the conquered flags are.
+		hasAccessToMailLockedAlliance = GetBool("hasAccessToMailLockedAlliance") || hasAccessToMailLockedAlliance;
 		// Win-based unlocks need more than one win: wonUSA of 2 unlocks Russia, 1 does not.
 		// SaveState announces the same threshold when a count moves from 1 to 2.
 		unlockedRussia = wonUSA > 1;

@@ -18,6 +18,9 @@ public class WriteFogAlpha : GameStatusListenerMonoBehaviour {
         mycam = Camera.main;
         SetupGameStatusListener();
     }
+    void OnDestroy() {
+        TearDownGameStatusListener();
+    }
     void Awake() {
         if (_instance == null) {
             _instance = this;
@@ -37,9 +40,8 @@ public class WriteFogAlpha : GameStatusListenerMonoBehaviour {
         RaycastHit hit;
         // 512 is bit 9, so only colliders on layer 9 are hit.
         LayerMask testerlayer = 512;
-        // Casts from the point toward the globe centre at the origin; the fourth argument here is
-        // read as the distance, not a layer mask.
-        if (!Physics.Raycast(worldposition, -worldposition, out hit, testerlayer.value)) {
+        // Casts from the point toward the globe centre at the origin.
+        if (!Physics.Raycast(worldposition, -worldposition, out hit, Mathf.Infinity, testerlayer.value)) {
             return false;
         }
         if (hit.collider.gameObject.tag == "selector") {

@@ -13,6 +13,9 @@ public class WriteTextureColor : GameStatusListenerMonoBehaviour {
         mycam = Camera.main;
         SetupGameStatusListener();
     }
+    void OnDestroy() {
+        TearDownGameStatusListener();
+    }
     public bool WriteAnArea(Vector3 worldposition) {
         // Default scar radius of 17 pixels at the equator.
         return WriteAnVariableArea(worldposition, 17);
@@ -20,7 +23,7 @@ public class WriteTextureColor : GameStatusListenerMonoBehaviour {
     public bool WriteAnVariableArea(Vector3 worldposition, int newRadius) {
         RaycastHit hit;
         LayerMask testerlayer = 512;
-        if (!Physics.Raycast(worldposition, -worldposition, out hit, testerlayer.value)) {
+        if (!Physics.Raycast(worldposition, -worldposition, out hit, Mathf.Infinity, testerlayer.value)) {
             return false;
         }
         if (hit.collider.gameObject.tag == "selector") {

@@ -10,8 +10,8 @@ public class orbit : MonoBehaviour {
 	
 	void Update()
 	{
-		// Dividing by timeScale keeps the spin rate in real time when the game is slowed; a
-		// timeScale of zero gives a division by zero.
-		this.transform.Rotate(0, rotationSpeed * Time.deltaTime / Time.timeScale, 0);
+		// The unscaled frame time keeps the spin rate in real time when the game is slowed or
+		// paused.
+		this.transform.Rotate(0, rotationSpeed * Time.unscaledDeltaTime, 0);
 	}
 }

@@ -83,15 +83,13 @@ namespace AI
                 map.Remove(removeEntry);
             }
 
-            // The bloc's own TitForTat record is deleted. Records visited before it in the loop
-            // also have that bloc purged.
+            // The bloc's own TitForTat record is deleted. Every other record has that bloc purged.
             AllianceModel removeFromDictKey = null;
             foreach (KeyValuePair<AllianceModel, TitForTat> entry in tftDict)
             {
                 if (entry.Key == alliance)
                 {
                     removeFromDictKey = entry.Key;
-                    break;
                 }
                 else
                 {
@@ -133,7 +131,7 @@ namespace AI
             // This is null if all are destroyed or the bloc has no nations.
             if (focusOn != null)
             {
-                List<NationModel> accessibleNations = focusOn.Nations;
+                List<NationModel> accessibleNations = new List<NationModel>(focusOn.Nations);
                 accessibleNations.Shuffle();
                 if (accessibleNations.Count > 0)
                 {

@@ -47,7 +47,7 @@ namespace AI {
 					NationModel neighborModel = null;
 					foreach(NationView m in n.AllNeighbors) {
 						neighborModel = m.GetModel();
-						if(neighborModel.CurrentState == NationState.States.idle || neighborModel.CurrentState == NationState.States.destroyed) {
+						if(neighborModel.Alliance == null && (neighborModel.CurrentState == NationState.States.idle || neighborModel.CurrentState == NationState.States.destroyed)) {
 							nationModel = n;
 							// Leaves both loops at the first active nation with any claimable
 							// neighbour; the shuffle makes that choice random.
@@ -62,8 +62,7 @@ namespace AI {
 				var neighbors = nationModel.AllNeighbors;
 				neighbors.Shuffle();
 				if(neighbors.Count > 0) {
-					// The neighbour found above may already belong to an alliance, so this pick
-					// may find nothing and the act fails.
+					// Picks at random among the free neighbours, of which the search above found one.
 					var nationView = neighbors.FirstOrDefault(n => n.GetModel().Alliance == null && (n.GetModel().CurrentState == NationState.States.idle || n.GetModel().CurrentState == NationState.States.destroyed));
 					var targetModel = nationView != null ? nationView.GetModel() : null;
 					if(targetModel != null) {

@@ -132,8 +132,8 @@ namespace AI
         }
         private void HandleJumpOnFirstStrikeBandwagonEvent(object sender, JumpOnFirstStrikeBandwagonArgs e)
         {
-            // Human alliances and the striker itself never join in.
-            if (!alliance.IsAI || e.AttackingAlliance == alliance) { return; }
+            // Human alliances, the striker and its victim never join in.
+            if (!alliance.IsAI || e.AttackingAlliance == alliance || e.AttackedAlliance == alliance) { return; }
             
             // If our preferred target already belongs to the victim, we pile on with certainty.
             NationModel epicenter = decisionMap.GetEnemyNationToAttack(alliance);

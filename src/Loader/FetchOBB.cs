@@ -18,6 +18,9 @@ public class FetchOBB : MonoBehaviour
 	{
 		GUI.skin = skin;
 		
+		if (showError) {
+			GUI.Label(new Rect(10, 10, (Screen.width-10), 20), errorMessage);
+		}
 		if (showDL) {
 			GUI.Label(new Rect(Screen.width / 2 - 180, Screen.height / 4 - 20, 360, 45), "FirstStrike needs to download approximately 60 MB of game content.");
 			GUI.Label(new Rect(Screen.width / 2 - 180, Screen.height / 4 + 35, 360, 100), "It's recommended to use a WIFI connection.", "blueLabel");
@@ -35,15 +38,17 @@ public class FetchOBB : MonoBehaviour
 	{
 		if (!GooglePlayDownloader.RunningOnAndroid())
 		{
-			// GUI.Label outside OnGUI shows nothing, so these messages are not displayed.
-			GUI.Label(new Rect(10, 10, (Screen.width-10), 20), "Use GooglePlayDownloader only on an Android device!");
+			// OnGUI shows the message; a GUI.Label here would show nothing.
+			errorMessage = "Use GooglePlayDownloader only on an Android device!";
+			showError = true;
 			return;
 		}
 		
 		expPath = GooglePlayDownloader.GetExpansionFilePath();
 		if (expPath == null)
 		{
-			GUI.Label(new Rect(10, 10, (Screen.width-10), 20), "External storage is not available!");
+			errorMessage = "External storage is not available!";
+			showError = true;
 		}
 		else
 		{
@@ -80,9 +85,9 @@ public class FetchOBB : MonoBehaviour
 				if (www.error != null) {
 					errorMessage = www.error;
 				}
-				// showError is set but OnGUI never draws it, so the user sees only the download
-				// screen.
+				// OnGUI shows the error, and Start Download can try again.
 				showError = true;
+				downloadStarted = false;
 			} else {
 				Application.LoadLevel(nextScene);
 			}

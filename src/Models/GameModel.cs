@@ -336,7 +336,7 @@ namespace Models {
 		public NationModel GetRandomNation () {
 			List<NationModel> nations = new List<NationModel> ();
 			foreach (NationView nv in UnityNationViews) nations.Add(nv.GetModel());
-			return nations[UnityEngine.Random.Range(0, nations.Count-1)];
+			return nations[UnityEngine.Random.Range(0, nations.Count)];
 		}
 		
 		public bool StandByAtBeginning {

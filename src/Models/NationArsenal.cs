@@ -14,7 +14,7 @@ namespace Models {
 		private int[] startNumOfWeapons;
 		private int startRocketCapacity;
 		private int rocketCapacity;
-		private int[] numOfWeapons = new int[3];
+		private int[] numOfWeapons = new int[Enum.GetNames(typeof(Weapon.WeaponType)).Length];
 		
 		public NationArsenal(NationModel nationModel) {
 			this.nationModel = nationModel;			
@@ -76,7 +76,7 @@ namespace Models {
 		
 		public void Clear() {
 			int all = Enum.GetNames(typeof(Weapon.WeaponType)).Length;
-			// Sized to every weapon type, unlike the initial array of three.
+			// Sized to every weapon type, as the initial array.
 			numOfWeapons = new int[all];
 			RecalculateCapacity();
 		}

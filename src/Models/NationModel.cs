@@ -243,7 +243,7 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 	
 				
 
-				if(Alliance != null) Alliance.LooseNation(this);
+				if(Alliance != null && CurrentState != NationState.States.cobalt) Alliance.LooseNation(this);
 			}
 
 			if(Alliance != null) Alliance.SetDirtyFlag();

@@ -150,7 +150,13 @@ namespace Game.Tests
 				Start(AllianceName.USA, 11);
 				Assert.Contains(Shell.Instance.Game.GetAlliancesList(), a => a.Name == AllianceName.China);
 
-				// Loading the state locks it again; the same address again is "already subscribed" (214), which grants it too.
+				// Loading the saved state keeps the grant.
+				unlocks.LoadState();
+				Assert.True(unlocks.IsAllianceUnlocked(AllianceName.China));
+
+				// On a fresh record the same address again is "already subscribed" (214), which grants it too.
+				PlayerPrefsCommon.DeleteKey("hasAccessToMailLockedAlliance");
+				Fresh();
 				unlocks.LoadState();
 				Assert.False(unlocks.IsAllianceUnlocked(AllianceName.China));
 				SignUp("jane.doe@example.com");

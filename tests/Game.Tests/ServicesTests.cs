@@ -87,7 +87,7 @@ namespace Game.Tests
 		{
 			Assert.Equal(new DateTime(1970, 1, 2), ServerManager.DateTimeFromUnixTimestampSeconds(86400));
 			DateTime back = ServerManager.DateTimeFromUnixTimestampSeconds(ServerManager.GetCurrentUnixTimestampSeconds());
-			Assert.InRange((DateTime.Now - back).TotalSeconds, -1, 1);
+			Assert.InRange((DateTime.UtcNow - back).TotalSeconds, -1, 1);
 		}
 	}
 }

@@ -53,6 +53,7 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.deltaTime = step * Time.timeScale;
+			Time.unscaledDeltaTime = step;
 			Input.BeginFrame();
 			RunStarts();
 			Each("Update");

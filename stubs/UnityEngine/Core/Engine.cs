@@ -7,18 +7,19 @@ using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
-	// Advanced by the Driver only: deltaTime = frame step x timeScale.
+	// Advanced by the Driver only: deltaTime = frame step x timeScale, unscaledDeltaTime = frame step.
 	public sealed class Time
 	{
 		internal static double now, realNow;
 		static float scale = 1f;
 		public static float time { get { return (float)now; } }
 		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
-		internal static void Reset() { now = realNow = 0; scale = 1f; deltaTime = 0f; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { now = realNow = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0f; fixedDeltaTime = 0.02f; }
 	}
 
 	public sealed class Debug

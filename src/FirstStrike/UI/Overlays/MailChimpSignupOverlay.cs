@@ -204,8 +204,8 @@ namespace FirstStrike.UI.Overlays
             EnableButton(buttonOk);
             EnableButton(buttonCancel);
 
-            // Resets the email text colour.
-            signupEMail.color = new Color(1f, 1f, 1f);
+            // Resets the email button background that an invalid email tinted red.
+            buttonEMail.gameObject.GetComponentInChildren<tk2dSlicedSprite>().color = new Color(1f, 1f, 1f);
 
             responseGroup.SetActive(true);
 
@@ -325,8 +325,8 @@ namespace FirstStrike.UI.Overlays
         }
 
         private void OpenKeyboard(tk2dUIItem uiItem) {
-            if (uiItem.name.Contains("TM_email")) {
-                signupEMail.color = new Color(1f, 1f, 1f);
+            if (uiItem == buttonEMail) {
+                buttonEMail.gameObject.GetComponentInChildren<tk2dSlicedSprite>().color = new Color(1f, 1f, 1f);
             }
 
             AwaitKeyboardInput(uiItem.name);
