@@ -198,6 +198,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ExpansionAndResearchUnderWayStopWithTheMatch()
+		{
+			Start(false);
+			AI.TechTree tree = player.Alliance.GetTechTree();
+			NationModel nation = player.Alliance.Nations.First(n => n.AllNeighbors.Any(v => v.GetModel().Alliance == null));
+			NationModel target = nation.AllNeighbors.Select(v => v.GetModel()).First(m => m.Alliance == null);
+			Expand(nation, target);
+			Assert.True(player.Research(player.Alliance.Nations.First(n => n != nation), (int)AI.TechTree.Branches.RECON));
+			player.Run(1f);
+			Assert.True(UnityEngine.Object.FindObjectOfType<ExpandSetup>() != null);
+			// The match ends while both are under way: they stop, the arrow goes.
+			game.StopGame();
+			player.Run(tree.TimeToAquire + tree.TimeToResearch);
+			Assert.True(UnityEngine.Object.FindObjectOfType<ExpandSetup>() == null);
+			Assert.Null(target.Alliance);
+			Assert.Equal(0, tree.GetLevel(AI.TechTree.Branches.RECON));
+		}
+
+		[Fact]
 		public void ResearchRaisesTheBranchAfterTheResearchTimeUpToLevelFive()
 		{
 			AllianceModel enemy = Start(false);

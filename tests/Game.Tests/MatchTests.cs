@@ -41,6 +41,19 @@ namespace Game.Tests
 				Assert.Equal(name, view.GetAlliance(name).Name);
 			}
 			Assert.Empty(Shell.Instance.Game.GetAlliancesList());
+
+			// The scene loaded again brings a second Shell: it goes, and the first keeps its game.
+			GameModel game = Shell.Instance.Game;
+			int setUps = 0;
+			Action counted = () => setUps++;
+			Shell.GameIsSetUp += counted;
+			GameObject copy = UnityEngine.Object.Instantiate(Shell.Instance.gameObject);
+			player.Step();
+			Shell.GameIsSetUp -= counted;
+			Assert.True(copy == null);
+			Assert.Same(game, Shell.Instance.Game);
+			Assert.Equal(0, setUps);
+
 		}
 
 		[Fact]

@@ -167,9 +167,19 @@ namespace Game.Tests
 			Assert.NotNull(first);
 			Assert.Same(launcher, first.transform.parent.parent);
 			Assert.Contains(GameView.GetAllNationViews(), nv => (nv.GetModel().Position - first.target).sqrMagnitude < 1e-4f);
-			// It explodes at the end of its flight and is gone.
-			RunUntil(() => first == null, 10f);
+			// It explodes once at the end of its flight and is gone.
+			GameModel game = Shell.Instance.Game;
+			for (float end = Time.time + 10f; first != null && Time.time < end; )
+			{
+				RocketDummy[] flying = Object.FindObjectsOfType<RocketDummy>();
+				float damage = game.TotalDamage;
+				player.Step();
+				Assert.Equal(9 * flying.Count(r => r == null), game.TotalDamage - damage);
+			}
 			Assert.True(first == null);
+			// They start from any nation, the last one too.
+			UnityEngine.Random.InitState(1);
+			Assert.Equal(GameView.GetAllNationViews().Count, Enumerable.Range(0, 1000).Select(i => game.GetRandomNation()).Distinct().Count());
 			Assert.True(scene.Buttons["Touch"].SimulateClick());
 			Assert.Equal(Menuswitcher.MainMenus.Start_1b, Menus.currentMenu);
 			player.Run(8f);
@@ -298,6 +308,14 @@ namespace Game.Tests
 			Assert.InRange(far - globe.transform.position.magnitude, 85f, 95f);
 			Assert.InRange(Turn(yaw, globe.transform.eulerAngles.y), -3.2f, -2.8f);
 			Assert.InRange(Turn(spin, planet.eulerAngles.y), 9f, 11f);
+			Assert.InRange(Turn(orbit, moon.eulerAngles.y), 4.5f, 5.5f);
+			// Paused with time stopped, they turn on in real time.
+			yaw = globe.transform.eulerAngles.y;
+			orbit = moon.eulerAngles.y;
+			Time.timeScale = 0f;
+			player.Run(1f);
+			Time.timeScale = 1f;
+			Assert.InRange(Turn(yaw, globe.transform.eulerAngles.y), -3.2f, -2.8f);
 			Assert.InRange(Turn(orbit, moon.eulerAngles.y), 4.5f, 5.5f);
 
 			// Swipes step through the unlocked alliances only.
@@ -505,6 +523,26 @@ namespace Game.Tests
 			Assert.True(Pixel(scars, target.Position).a > 0.5f);
 			game.ResetGame();
 			Assert.True(Clear(scars));
+		}
+
+		[Fact]
+		public void SelectorCastsPassCollidersOfOtherLayers()
+		{
+			Build();
+			StartMatch(false);
+			NationModel nation = player.Alliance.Nations[0];
+			Vector3 above = nation.Position * 1.5f;
+			SphereCollider block = new GameObject("Block").AddComponent<SphereCollider>();
+			block.transform.position = nation.Position * 1.2f;
+			block.radius = 0.05f * Scene.Radius;
+			scene.Camera.transform.position = nation.Position.normalized * 3.5f * Scene.Radius;
+			scene.Camera.transform.LookAt(Vector3.zero);
+			player.Step();
+			LookUpTextureColor lookup = GameObject.Find("CoordinatesGlobe").GetComponent<LookUpTextureColor>();
+			Assert.Same(nation, lookup.MakeColorCast(scene.Camera.WorldToScreenPoint(nation.Position)));
+			Assert.Same(nation, lookup.MakeRocketColorCast(above));
+			Assert.True(WriteFogAlpha.Instance.WriteAnArea(above));
+			Assert.True(GameObject.FindGameObjectWithTag("cdg").GetComponent<WriteTextureColor>().WriteAnArea(above));
 		}
 
 		[Fact]

@@ -139,6 +139,10 @@ namespace Game.Tests
 				Assert.Null(UnityEngine.Object.FindObjectOfType<Evdarel.Integrations.MailChimp>().MCResponse);
 				Assert.True(Click("Do_SignupCancel_"));
 				Assert.False(signup.IsVisible);
+				// Opened again, the field is white again.
+				Assert.True(Click("Do_Newsletter_"));
+				Assert.Equal(new Color(1f, 1f, 1f), signup.buttonEMail.GetComponentInChildren<tk2dSlicedSprite>().color);
+				Assert.True(Click("Do_SignupCancel_"));
 
 				// A new address is subscribed; the overlay closes and the mail-locked alliance is granted and saved.
 				SignUp("Jane.Doe@Example.com");
@@ -399,6 +403,14 @@ namespace Game.Tests
 			player.Step();
 			Assert.Null(UnityEngine.Object.FindObjectOfType<AlertView>());
 			Assert.Equal(new[] { true, false, true, false }, active);
+
+			// Content set again before the click: one click calls the button once.
+			int calls = 0;
+			Shell.Instance.ShowAlertView("Third", "Text", null, label => calls++);
+			AlertView third = UnityEngine.Object.FindObjectOfType<AlertView>();
+			third.SetContent("Third", "Text again", "OK", null, label => calls++);
+			Assert.True(third.btn.SimulateClick());
+			Assert.Equal(1, calls);
 		}
 
 		[Fact]

@@ -196,6 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void ArsenalCapacityFallsWithHealthDroppingCostliestRocketsFirst()
 		{
+			Assert.Equal(0, new NationModel().NumWeaponsOfType(WT.NONE));
 			AllianceModel a = Alliance(AllianceName.USA);
 			Nation(a, Vector3.one);
 			NationModel n = Nation(a, Vector3.zero, 2, 1, 2);

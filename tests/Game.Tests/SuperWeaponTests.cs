@@ -108,6 +108,18 @@ namespace Game.Tests
 			player.Step();
 		}
 
+		// One frame of a flight; while the aircraft moves, heading tells how it faces its way: 1 ahead, -1 back.
+		void StepFlight(Transform body, ref float heading)
+		{
+			Vector3 from = body.position;
+			player.Step();
+			Vector3 way = body ? body.position - from : Vector3.zero;
+			if (way.magnitude > 1e-4f)
+			{
+				heading = Vector3.Dot(body.forward, way.normalized);
+			}
+		}
+
 		[Fact]
 		public void TsarDamagesTheCentreAndTheRingsAround()
 		{
@@ -158,7 +170,7 @@ namespace Game.Tests
 			{
 				Fire(target.Position);
 				StealthBomber bomber = UnityEngine.Object.FindObjectOfType<StealthBomber>();
-				float fromEmblem = float.MaxValue;
+				float fromEmblem = float.MaxValue, heading = 0f;
 				bool hidden = false, seen = false;
 				while (bomber)
 				{
@@ -174,9 +186,11 @@ namespace Game.Tests
 						hidden |= !visible;
 						seen |= visible;
 					}
-					player.Step();
+					StepFlight(bomber.thebomber, ref heading);
 				}
 				Assert.True(hidden && seen);
+				// It flies home facing ahead.
+				Assert.InRange(heading, 0.5f, 1f);
 				Assert.InRange(fromEmblem, 0f, 6f);
 				Assert.Equal(0, target.Health);
 				// Home again: still ready, and the HUD button is back.
@@ -250,14 +264,28 @@ namespace Game.Tests
 			Start(ByDistance.Last(), false, SuperWeaponTypes.INFILTRATORS, SuperWeaponTypes.COBALT);
 			HoldComputer();
 			Ready(SuperWeaponTypes.INFILTRATORS);
-			NationModel target = Enemy.Nations[0];
-			Fire(target.Position);
-			Paratrooper para = UnityEngine.Object.FindObjectOfType<Paratrooper>();
-			RunUntil(() => !para, 60f);
-			Assert.Same(player.Alliance, target.Alliance);
-			Assert.Equal(NationState.States.active, target.CurrentState);
-			Assert.Equal(States.CanUse, State(SuperWeaponTypes.INFILTRATORS));
-			Assert.True(HudEnabled);
+			foreach (bool firingNationLost in new[] { false, true })
+			{
+				NationModel target = Enemy.Nations[0];
+				Fire(target.Position);
+				Paratrooper para = UnityEngine.Object.FindObjectOfType<Paratrooper>();
+				// The nation it was launched from may be lost before it takes off: it flies for the alliance all the same.
+				if (firingNationLost)
+				{
+					while (para.firingNation.Health > 0) para.firingNation.ReceiveDamage();
+				}
+				float heading = 0f;
+				for (float end = Time.time + 60f; para && Time.time < end; )
+				{
+					StepFlight(para.thebomber, ref heading);
+				}
+				Assert.True(!para);
+				Assert.InRange(heading, 0.5f, 1f);
+				Assert.Same(player.Alliance, target.Alliance);
+				Assert.Equal(NationState.States.active, target.CurrentState);
+				Assert.Equal(States.CanUse, State(SuperWeaponTypes.INFILTRATORS));
+				Assert.True(HudEnabled);
+			}
 		}
 
 		[Fact]

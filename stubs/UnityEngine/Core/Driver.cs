@@ -208,7 +208,7 @@ namespace UnityEngine
 			for (int i = 0; i < startQueue.Count; i++)
 			{
 				MonoBehaviour mb = startQueue[i];
-				if (mb.destroyed || mb.started) continue;
+				if (mb.destroyed || mb.started || DestroyDue(mb)) continue;
 				if (!mb.enabledValue || !mb.go.wasActive) { kept.Add(mb); continue; }
 				mb.started = true;
 				IEnumerator routine = Call(mb, "Start") as IEnumerator;
@@ -218,6 +218,14 @@ namespace UnityEngine
 		}
 
 		// ---- destruction ----
+
+		// As in Unity: a behaviour destroyed (with no delay) before its first frame, or in its tree, gets no Start.
+		static bool DestroyDue(MonoBehaviour mb)
+		{
+			for (Transform t = mb.transform; t != null; t = t.parentValue)
+				if (pending.Exists(p => p.Value <= Time.now + Eps && ReferenceEquals(p.Key, t.gameObject))) return true;
+			return pending.Exists(p => p.Value <= Time.now + Eps && ReferenceEquals(p.Key, mb));
+		}
 
 		internal static void ScheduleDestroy(Object obj, float t) { pending.Add(new KeyValuePair<Object, double>(obj, Time.now + t)); }
 
