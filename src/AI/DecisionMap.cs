@@ -144,15 +144,15 @@ namespace AI
                 // in the switch below.
                 int chosenOption = Util.WeightedRandomIndex(
                     new float[]{
-                    0.6f,   //attack
-                    0.4f,   //exp
-                    0.2f,   //rockets++
-                    0.5f,   //rockets--
-                    0.6f,   //nations++
-                    0.2f,   //nations--
-                    0.1f,   //health++
-                    0.4f,    //health--
-                    0.2f    //random
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_ATTACKING,   //attack
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_EXPANDING,   //exp
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_ROCKTES,   //rockets++
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_LEAST_ROCKTES,   //rockets--
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_MOST_NATIONS,   //nations++
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_LEAST_NATIONS,   //nations--
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_HEALTHIEST,   //health++
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_UNHEALTHIEST,    //health--
+                    AISettings.AI_DECISIIONMAP_ATTACK_CHOOSER_RANDOM    //random
             });
 
                 switch (chosenOption)
