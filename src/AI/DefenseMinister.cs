@@ -107,14 +107,14 @@ namespace AI
             if (nationToBuildRocketIn != null)
             {
                 // compare to chance for building super weapon
-                if (superWeaponToBuild > 0 && rnd.NextDouble() < 0.25){
+                if (superWeaponToBuild > 0 && rnd.NextDouble() < AISettings.AI_BUILD_SUPERWEAPON_PROBABILITY){
 
                     // A super weapon is attempted only on a 25% roll and only while one is flagged
                     // buildable; the flag is reset afterwards so it is built once per update.
                     DME.Alliance.SuperWeaponManager.BuildSuperWeapon();
                     superWeaponToBuild = SuperWeaponTypes.NONE;
                 }
-                else if (DME.NumRocketsOfType[0] < UnityEngine.Mathf.Floor(DME.NumNations * 0.5f))
+                else if (DME.NumRocketsOfType[0] < UnityEngine.Mathf.Floor(DME.NumNations * AISettings.CRUISE_TO_NATION_FACTOR))
                 {
                     // While rocket type 0 is below half the nation count, rounded down, each
                     // chosen nation first gets one cruise missile; with 5 nations the cap is

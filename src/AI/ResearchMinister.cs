@@ -67,7 +67,7 @@ namespace AI {
 				// One in four turns spends the order on a super weapon when one is unlocked.
 				bool canResearchSuperWeapon = superWeaponAvailableToResearch.Count > 0;
 				/* chance of researching superweapon */ 
-				if(canResearchSuperWeapon && rnd.NextDouble() < 0.25) {
+				if(canResearchSuperWeapon && rnd.NextDouble() < AISettings.AI_RESEARCH_SUPERWEAPON_PROBABILTY) {
 					/* decided to research random available superweapon */
 					techTree.SuperWeaponUpdateEvent -= OnSuperWeaponUpdate;
 					SuperWeaponTypes wt = superWeaponAvailableToResearch[Random.Range(0, superWeaponAvailableToResearch.Count)];
