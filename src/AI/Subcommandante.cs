@@ -151,7 +151,7 @@ namespace AI
             // (roughly 44% overall) and the fallback gets the rest.
             if (epicenter == null)
             {
-                if (rnd.NextDouble() < 0.5)
+                if (rnd.NextDouble() < AISettings.AI_JUMP_ON_FIRST_STRIKE_BANDWAGON_PROBABILTIY)
                 {
                     Order order = new Order(Order.OrderType.CounterStrike, Order.OrderPrio.High);
                     if (rnd.NextDouble() < 0.33333298563957214)
@@ -358,7 +358,7 @@ namespace AI
         {
             // Crazy mode fires a first strike 5% of the time. Otherwise it randomizes every
             // current weight and acts as Standard with those weights.
-            if (rnd.NextDouble() < 0.05000000074505806)
+            if (rnd.NextDouble() < AISettings.AI_CRAZY_PROBABILITY_FIRSTSTRIKE)
             {
                 general.SetOrder(new Order(Order.OrderType.FirstStrike, Order.OrderPrio.High));
                 general.Act();
@@ -413,11 +413,11 @@ namespace AI
             // Fair share is 112 nations divided by the alliance count. With 4 alliances that is
             // 28, so world leader needs more than 56 nations and going crazy needs fewer than 5.6.
             // The check only triggers on a later turn, never on the turn the flag is latched.
-            if (!(isWorldLeader) && DME.Alliance.Nations.Count / (112.0f / game.GetAlliancesList().Count) > 2f)
+            if (!(isWorldLeader) && DME.Alliance.Nations.Count / (112.0f / game.GetAlliancesList().Count) > AISettings.CRAZY_UPPER_TRIGGER)
             {
                 isWorldLeader = true;
             }
-            else if (isWorldLeader && DME.Alliance.Nations.Count / (112.0f / game.GetAlliancesList().Count) < 0.2f)
+            else if (isWorldLeader && DME.Alliance.Nations.Count / (112.0f / game.GetAlliancesList().Count) < AISettings.CRAZY_LOWER_TRIGGER)
             {
                 this._commandMode = CommandMode.Crazy;
                 return true;
@@ -429,11 +429,11 @@ namespace AI
         {
             // Like CheckForCrazy, this only fires after the alliance has been big (7 or more
             // nations) and then drops to 2 or fewer.
-            if (!(wasBig) && DME.Alliance.Nations.Count >= 7)
+            if (!(wasBig) && DME.Alliance.Nations.Count >= AISettings.AI_SURRENDER_UPPER_TRIGGER)
             {
                 wasBig = true;
             }
-            else if (wasBig && DME.Alliance.Nations.Count <= 2)
+            else if (wasBig && DME.Alliance.Nations.Count <= AISettings.AI_SURRENDER_LOWER_TRIGGER)
             {
                 this._commandMode = CommandMode.Surrender;
                 return true;
@@ -607,7 +607,7 @@ namespace AI
                 {
                     RequestAutoDefence(targetNation, weapon);
                 }
-                else if (rnd.NextDouble() < 0.10000000149011612)
+                else if (rnd.NextDouble() < AISettings.AI_AUTO_DEFENSE_MANUAL_PROBABILTY)
                 {
                     RequestDefence();
                 }
@@ -625,9 +625,9 @@ namespace AI
         {
             // About a 1% chance per turn, and it needs at least 5 rockets. Otherwise the caller
             // goes on with a normal action.
-            if (rnd.NextDouble() < 0.009999999776482582)
+            if (rnd.NextDouble() < AISettings.AI_STANDARD_FIRST_STRIKE_PROBABILITY)
             {
-                if(DME.NumRocketsTotal >= 5){
+                if(DME.NumRocketsTotal >= AISettings.AI_STANDARD_FIRST_STRIKE_MIN_ROCKET_COUNT){
                     general.SetOrder(new Order(Order.OrderType.FirstStrike, Order.OrderPrio.High));
                     general.Act();
                     return true;
