@@ -154,9 +154,9 @@ namespace AI
                 if (rnd.NextDouble() < AISettings.AI_JUMP_ON_FIRST_STRIKE_BANDWAGON_PROBABILTIY)
                 {
                     Order order = new Order(Order.OrderType.CounterStrike, Order.OrderPrio.High);
-                    if (rnd.NextDouble() < 0.33333298563957214)
+                    if (rnd.NextDouble() < 0.333333f)
                     { order.FocusOn = e.AttackingAlliance; }
-                    else if (rnd.NextDouble() < 0.6666659712791443)
+                    else if (rnd.NextDouble() < 0.666666f)
                     { order.FocusOn = e.AttackedAlliance; }
                     else
                     {
@@ -338,7 +338,7 @@ namespace AI
                 if (hit.CummulatedStack > 0)
                 {
                     Order order = new Order(Order.OrderType.Attack, Order.OrderPrio.High);
-                    if (rnd.NextDouble() < 0.6665999889373779)
+                    if (rnd.NextDouble() < 0.6666f)
                     {
                         order.FocusOn = hit.GetMostEvilAlliance();
                     }
