@@ -84,7 +84,7 @@ public class GameView : MonoBehaviour, IGameView, IObserver {
         {
             // The first recalculation runs five seconds after starting, then every five seconds;
             // the IsInvoking check prevents a second overlapping schedule.
-            InvokeRepeating(DM_RECALC_METHOD_NAME, 5f, 5f);
+            InvokeRepeating(DM_RECALC_METHOD_NAME, AI.AISettings.DECISION_MAP_RECALC_INTERVAL, AI.AISettings.DECISION_MAP_RECALC_INTERVAL);
         }
     }
 

@@ -498,7 +498,7 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 	IEnumerator CobaltHitSub() {
 		int framecounter = 0;
 		float duration = 0f;
-		float totalDuration = 45;
+		float totalDuration = AISettings.COBALT_DURATION;
 		while (duration < totalDuration) {
 			duration += Time.deltaTime;
 			if(coroutineexit)

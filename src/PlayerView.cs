@@ -278,7 +278,7 @@ public class PlayerView : GameStatusListenerMonoBehaviour, IObserver, IPlayerVie
                             controller.GetHumanPlayer().RequestFirstStrike(hit3.point, selectednation3);
                             // The first strike HUD button shows a progress bar of 15 after a
                             // strike is requested.
-                            this.hudButton.ShowProgressBar(1.0f * 15f);
+                            this.hudButton.ShowProgressBar(AISettings.HUD_FIRSTSTRIKE_COOLDOWN);
                             this.HostileActionAndCloseMenu();
 
                         }

@@ -164,7 +164,7 @@ namespace Models {
 			
 			// At most 2 locked alliances may join as opponents, and fewer when few names are left
 			// beyond the unlocked count; a negative value allows none.
-			int maxUnlockedAlliances = Math.Min(2, allianceNames.Count - unlockedAlliances);
+			int maxUnlockedAlliances = Math.Min(AISettings.MAX_LOCKED_ALLIANCES, allianceNames.Count - unlockedAlliances);
 			
 			int allianceNamesIndex = 0;
 			// Stops early when names run out, so there can be fewer than NumCPUEnemies opponents.

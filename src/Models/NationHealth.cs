@@ -12,7 +12,7 @@ namespace Models {
 		public NationHealth(NationModel nationModel) {
 			this.nationModel = nationModel;
 			// Placeholder health until an alliance is assigned and sets the real value.
-			_health = 12;
+			_health = AISettings.MAX_HEALTH;
 			this.nationModel.AllianceAssignedEvent += HandleAllianceAssignedEvent;
 		}
 		public event EventHandler HealthRecalculatedEvent;

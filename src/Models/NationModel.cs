@@ -680,7 +680,7 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 				_numAttacksOverall++;
 				CurrentState = NationState.States.cooldown;
 				// After a successful launch the nation enters cooldown for 30 units via the view.
-				view.WaitAfterLaunch(agent, 30);
+				view.WaitAfterLaunch(agent, AISettings.WAIT_AFTER_LAUNCH_TIME);
 		}
 		else if (agent != null)
 			agent.OnCurrentActFailed();
@@ -707,7 +707,7 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 			// Each interception consumes one cruise missile.
 			arsenal.RemoveWeapon(Weapon.WeaponType.Cruise);
 			CurrentState = NationState.States.cooldown;
-			view.WaitAfterLaunch(agent, 30);
+			view.WaitAfterLaunch(agent, AISettings.WAIT_AFTER_LAUNCH_TIME);
 		}
 		else if (agent != null)  { 
 			agent.OnCurrentActFailed();
