@@ -371,17 +371,17 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 		if (distance > 95 * 95)  { 
 			result = false;
 		}
-		else if (distance > 76 * 76)  { 
+		else if (distance > AISettings.REACH_ICBM * AISettings.REACH_ICBM)  { 
 			if (Alliance.GetTechTree().Icbmupgrade == true && arsenal.HasWeaponOfType(Weapon.WeaponType.ICBM))  { 
 				result = true;
 			}
 		}
-		else if (distance > 52 * 52)  { 
+		else if (distance > AISettings.REACH_IRBM * AISettings.REACH_IRBM)  { 
 			if (arsenal.HasWeaponOfType(Weapon.WeaponType.ICBM))  { 
 				result = true;
 			}
 		}
-		else if (distance > 35 * 35)  { 
+		else if (distance > AISettings.REACH_CRUISE * AISettings.REACH_CRUISE)  { 
 			if (arsenal.HasWeaponOfType(Weapon.WeaponType.IRBM))  { 
 				result = true;
 			}
@@ -420,18 +420,18 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 			if (Alliance.GetTechTree().Icbmupgrade == true && distance < 98 * 98)  { 
 				result = true;
 			}
-			else if (distance < 76 * 76)  { 
+			else if (distance < AISettings.REACH_ICBM * AISettings.REACH_ICBM)  { 
 				result = true;
 			}
 		}
 		else if (arsenal.HasWeaponOfType(Weapon.WeaponType.IRBM))  { 
-			if (distance < 52 * 52)  { 
+			if (distance < AISettings.REACH_IRBM * AISettings.REACH_IRBM)  { 
 				result = true;
 			}
 		}
 		else if (arsenal.HasWeaponOfType(Weapon.WeaponType.Cruise))  { 
 			
-			if (distance < 35 * 35)  { 
+			if (distance < AISettings.REACH_CRUISE * AISettings.REACH_CRUISE)  { 
 				result = true;
 			}
 		}
@@ -637,19 +637,19 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 		// within 10, no weapon is chosen.
 		float distance = (target - view.GetGameObjectTransform().position).magnitude;
 		
-			if (distance > 76) {
+			if (distance > AISettings.REACH_ICBM) {
 				if (Alliance.GetTechTree().Icbmupgrade == true &&
 				    arsenal.HasWeaponOfType(Weapon.WeaponType.ICBM) &&
 				    distance < 98) { 
 					weaponType = Weapon.WeaponType.ICBM;
 				}
 			}
-			else if (distance > 52) {
+			else if (distance > AISettings.REACH_IRBM) {
 				if (arsenal.HasWeaponOfType(Weapon.WeaponType.ICBM)) { 
 					weaponType = Weapon.WeaponType.ICBM;
 				}
 			}
-			else if (distance > 35) {
+			else if (distance > AISettings.REACH_CRUISE) {
 				if (arsenal.HasWeaponOfType(Weapon.WeaponType.IRBM)) { 
 					weaponType = Weapon.WeaponType.IRBM;
 				}
