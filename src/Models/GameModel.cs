@@ -164,7 +164,7 @@ namespace Models {
 			
 			// At most 2 locked alliances may join as opponents, and fewer when few names are left
 			// beyond the unlocked count; a negative value allows none.
-			int maxUnlockedAlliances = Math.Min(AISettings.MAX_LOCKED_ALLIANCES, allianceNames.Count - unlockedAlliances);
+			int maxLockedAlliances = Math.Min(AISettings.MAX_LOCKED_ALLIANCES, allianceNames.Count - unlockedAlliances);
 			
 			int allianceNamesIndex = 0;
 			// Stops early when names run out, so there can be fewer than NumCPUEnemies opponents.
@@ -178,11 +178,11 @@ namespace Models {
 					m = AddAlliance(allianceName, playerFactory.CreatePlayer(false));
 					view.SetupAlliance(m);
 					ps.AddEnemyAllianceName(allianceName);
-				} else if (maxUnlockedAlliances > 0 && allianceName != UsedAlliances.AllianceName.China) {
+				} else if (maxLockedAlliances > 0 && allianceName != UsedAlliances.AllianceName.China) {
 					m = AddAlliance(allianceName, playerFactory.CreatePlayer(false));
 					view.SetupAlliance(m);
 					ps.AddEnemyAllianceName(allianceName);
-					--maxUnlockedAlliances;
+					--maxLockedAlliances;
 				}
 				allianceNamesIndex++;
 			}
