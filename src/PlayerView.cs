@@ -599,13 +599,12 @@ public class PlayerView : GameStatusListenerMonoBehaviour, IObserver, IPlayerVie
 
 
     /// <summary>
-    /// The parameter is inverted to its name: true (the default) sends the player action report,
-    /// false leaves it out.
+    /// True (the default) sends the player action report, false leaves it out.
     /// </summary>
-    private void HostileActionAndCloseMenu(bool omitPlayerActionReport = true)
+    private void HostileActionAndCloseMenu(bool sendPlayerActionReport = true)
     {
         this.gameModel.SetGlobalStandardCommandMode();
-        if (omitPlayerActionReport)
+        if (sendPlayerActionReport)
         {
             controller.GetHumanPlayer().ReportPlayerAction(selectedcommand);
         }
