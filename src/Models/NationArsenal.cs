@@ -70,8 +70,7 @@ namespace Models {
 		}
 		
 		public int NumWeaponsOfType(Weapon.WeaponType type) {
-			int index = (int) type;
-			return numOfWeapons[index];
+			return numOfWeapons[(int) type];
 		}
 		
 		public void Clear() {

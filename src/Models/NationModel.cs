@@ -67,7 +67,7 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 		this.view = view as INationView;
 		if(this.view != null) {
 			viewTransform = this.view.GetGameObjectTransform();
-			graphicsManager = (view as INationView).GetGraphicsManager();
+			graphicsManager = this.view.GetGraphicsManager();
 		}
 	}
 
