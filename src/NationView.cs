@@ -668,9 +668,9 @@ public class NationView : GameStatusListenerMonoBehaviour, INationView, IObserve
 
 	public int[] GetLegacyNumOfWeapons() {
 		// Returns a copy, so callers cannot change the stored counts.
-		int[] loops = new int[this.legacyNumWeaponsOfType.Length];
-		legacyNumWeaponsOfType.CopyTo(loops, 0);
-		return loops;
+		int[] copy = new int[this.legacyNumWeaponsOfType.Length];
+		legacyNumWeaponsOfType.CopyTo(copy, 0);
+		return copy;
 	}
 
 	/************************** Coroutine thinggs  **********************************************************/

@@ -736,9 +736,9 @@ public class NationModel : ISubject, IMenuSwitcherRelaySender
 			{
 				if ((go.transform.position - Transform.position).magnitude < 42)
 				{
-					Aircraft rocket = go.GetComponentInParent<Aircraft>();
-					if (rocket != null) {
-						if(!rocket.IsFlaggedForInterception && rocket.alliance != Alliance && !rocket.cloacked)
+					Aircraft aircraft = go.GetComponentInParent<Aircraft>();
+					if (aircraft != null) {
+						if(!aircraft.IsFlaggedForInterception && aircraft.alliance != Alliance && !aircraft.cloacked)
 							return true;
 					}
 					else Debug.LogError("GO with air tag has no Aircraft Script");
