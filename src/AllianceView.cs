@@ -144,7 +144,7 @@ public class AllianceView : MonoBehaviour, IAllianceView, IObserver
         materialHighlighter.color = new Color(materialHighlighter.color.r, materialHighlighter.color.g, materialHighlighter.color.b, 1.0f);
 
 
-        // This hold uses unscaled deltaTime, so it lasts 7 seconds of game time and changes length
+        // This hold uses scaled deltaTime, so it lasts 7 seconds of game time and changes length
         // with timeScale.
         for (float i = 0; i < waitime; i += Time.deltaTime)
             yield return new WaitForEndOfFrame();
