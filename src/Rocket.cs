@@ -77,9 +77,9 @@ public class NRocket : Weapon, IWeapon
             _lerpPos = Mathf.Clamp(_lerpPos + Time.deltaTime * speed, 0f, 1f);
             transform.localPosition = Vector3.Lerp(startPos, localTargetCord, _lerpPos);
             // Height follows a half sine, 0 at both ends and trajectoryHeight at mid-flight.
-            float lerpy = trajectoryHeight * Mathf.Sin(_lerpPos * 3.141592657f);
+            float lerpy = trajectoryHeight * Mathf.Sin(_lerpPos * Mathf.PI);
             // Depth eases from 0 to localTargetCord.z along a cosine curve, slow at both ends.
-            float lerpz = localTargetCord.z * 0.5f * Mathf.Cos(_lerpPos * 3.141592657f + 3.141592657f) + localTargetCord.z * 0.5f;
+            float lerpz = localTargetCord.z * 0.5f * Mathf.Cos(_lerpPos * Mathf.PI + Mathf.PI) + localTargetCord.z * 0.5f;
             // Blend toward the eased depth grows with arc height; at trajectoryHeight 55 the
             // factor is 1.0 and above that it overshoots.
             float nlerpz = Mathf.Lerp(transform.localPosition.z, lerpz, 0.018181818f * trajectoryHeight);
@@ -273,8 +273,8 @@ public class NRocket : Weapon, IWeapon
             // 30 samples from 0 to 1 inclusive, matching the flight formula in Update.
             float lerpPos2 = Mathf.Clamp(i * 1f / 29, 0f, 1f);
             Vector3 vec = Vector3.Lerp(startPos, temptargetCord, lerpPos2);
-            float lerpy = trajectoryHeight * Mathf.Sin(lerpPos2 * 3.141592657f);
-            float lerpz = localTargetCord.z * 0.5f * Mathf.Cos(lerpPos2 * 3.141592657f + 3.141592657f) + localTargetCord.z * 0.5f;
+            float lerpy = trajectoryHeight * Mathf.Sin(lerpPos2 * Mathf.PI);
+            float lerpz = localTargetCord.z * 0.5f * Mathf.Cos(lerpPos2 * Mathf.PI + Mathf.PI) + localTargetCord.z * 0.5f;
 
             float nlerpz = Mathf.Lerp(vec.z, lerpz, 0.018181818f * trajectoryHeight);
             Vector3 vec2 = new Vector3(vec.x, lerpy + startPos.y, nlerpz);

@@ -73,7 +73,7 @@ public class Rocket_Intercept_Crazy : Weapon
 			float sinrate = 1.5f;
 			float sizesin = 4f;
 			float sizeroller = 7f;
-			sinusHinge.localPosition = new Vector3(Mathf.Sin((Time.time + startoffset) * 3.141592657f * 2 * sinrate) * sizesin * sinuspuls, 0, 0);
+			sinusHinge.localPosition = new Vector3(Mathf.Sin((Time.time + startoffset) * Mathf.PI * 2 * sinrate) * sizesin * sinuspuls, 0, 0);
 			rotationHinge.localEulerAngles = new Vector3(0, 0, rotationHinge.localEulerAngles.z + Mathf.Sin(Time.time + startoffset) * sizeroller);
 
 
@@ -107,7 +107,7 @@ public class Rocket_Intercept_Crazy : Weapon
 			float sinrate = 1.5f;
 			float sizesin = 4f;
 			float sizeroller = 5f;
-			sinusHinge.localPosition = new Vector3(Mathf.Sin((Time.time + startoffset) * 3.141592657f * 2 * sinrate) * sizesin * sinuspuls, 0, 0);
+			sinusHinge.localPosition = new Vector3(Mathf.Sin((Time.time + startoffset) * Mathf.PI * 2 * sinrate) * sizesin * sinuspuls, 0, 0);
 			rotationHinge.localEulerAngles = new Vector3(0, 0, rotationHinge.localEulerAngles.z + Mathf.Sin(Time.time + startoffset) * sizeroller);
 			rockettrans.LookAt(targetCord);
 			if (lerpPos >= 0.98)
