@@ -173,8 +173,7 @@ public class NRocket : Weapon, IWeapon
 
         GameObject gb = Instantiate(groundburn, position, transform.rotation) as GameObject;
         gb.transform.parent = introrock;
-        Vector3 zero = Vector3.zero;
-        gb.transform.LookAt(zero, Vector3.up);
+        gb.transform.LookAt(Vector3.zero, Vector3.up);
         gb.transform.Rotate(new Vector3(-90f, 0, 0));
         gb.transform.Rotate(new Vector3(0, -90, 0));
 
