@@ -327,7 +327,6 @@ public static partial class Scene {
 		return t;
 	}
 
-	// A tk2d button; the player's wired buttons are kept by name.
 	// The satellite's pod prefab: it detaches and fades away.
 	static GameObject PodDetach(string name) {
 		GameObject detach = Prefab(name);
@@ -339,6 +338,7 @@ public static partial class Scene {
 		return detach;
 	}
 
+	// A tk2d button; the player's wired buttons are kept by name.
 	static tk2dUIItem Button(Transform parent, string name, Objects o) {
 		tk2dUIItem b = Go(name, parent).AddComponent<tk2dUIItem>();
 		if (o != null) {
