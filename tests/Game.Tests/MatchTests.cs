@@ -9,7 +9,7 @@ using static Models.UsedAlliances;
 
 namespace Game.Tests
 {
-	/// <summary>The start and the match jobs, through Shell, the scene builder and the player's input.</summary>
+	/// <summary>The start and the match, through Shell, the scene builder and the player's input.</summary>
 	public class MatchTests : MatchScene
 	{
 		GameModel Start(AllianceName alliance, int enemies, bool hardcore, params AllianceName[] chosenEnemies)
