@@ -63,12 +63,12 @@ public class WriteFogAlpha : GameStatusListenerMonoBehaviour {
                 // Maps the row from 0..1 of height to -1..1 and takes the circle width there: 1 at
                 // the middle row, 0 at the edges.
                 float underlyingradius = Mathf.Sqrt(1f - Mathf.Pow((circleutility - 0.5f) * 2f, 2f));
-                float agregateprimordialallah = Mathf.Abs(underlyingradius - 1f);
-                agregateprimordialallah = Mathf.Pow(agregateprimordialallah, 1.6f);
+                float poleWidening = Mathf.Abs(underlyingradius - 1f);
+                poleWidening = Mathf.Pow(poleWidening, 1.6f);
                 // Extra width grows with distance from the middle row; at the pole the whole
                 // texture width is added.
-                for (int i = 0; i < Mathf.RoundToInt(radius * 2 + agregateprimordialallah * tex.width / 1f); i++) {
-                    int i2 = (-Mathf.FloorToInt(radius)) - Mathf.FloorToInt(agregateprimordialallah * tex.width / 2) + i;
+                for (int i = 0; i < Mathf.RoundToInt(radius * 2 + poleWidening * tex.width / 1f); i++) {
+                    int i2 = (-Mathf.FloorToInt(radius)) - Mathf.FloorToInt(poleWidening * tex.width / 2) + i;
                     float distanta = Mathf.Sqrt(Mathf.Pow((float)i3, 2f) + Mathf.Pow(i2 * Mathf.Pow(underlyingradius, 1.5f), 2f));
                     float dist = 1f / radius * distanta;
                     int inX2 = Mathf.RoundToInt(pixelUV.x + i2);
