@@ -100,7 +100,7 @@ public class FirstStrikeGlobe : MonoBehaviour {
 		// shifts it sideways along the displacement and is zero at both ends.
 		for (int i = 0; i < 30; i++)
 		{
-			float delta = Mathf.Clamp((float)i*1f / (float)(30 - 1),0, 1f);
+			float delta = Mathf.Clamp(i*1f / (30 - 1),0, 1f);
 			Vector3 point = Vector3.Lerp(p1, p2, delta);
 			Vector3 pointpos = point+ point.normalized * Mathf.Sin(delta*Mathf.PI) * standardHeight + point.normalized * Mathf.Sin(delta*Mathf.PI) *heightBonus*distance+ point.normalized * Mathf.Sin(delta*Mathf.PI) *heightBonus2*(distance*distance)+displacement*Mathf.Cos(delta*Mathf.PI*2f+0.5f*Mathf.PI)*xcorrection/76f*distance;
 			

@@ -69,7 +69,7 @@ public class WriteFogAlpha : GameStatusListenerMonoBehaviour {
                 // texture width is added.
                 for (int i = 0; i < Mathf.RoundToInt(radius * 2 + poleWidening * tex.width / 1f); i++) {
                     int i2 = (-Mathf.FloorToInt(radius)) - Mathf.FloorToInt(poleWidening * tex.width / 2) + i;
-                    float distanta = Mathf.Sqrt(Mathf.Pow((float)i3, 2f) + Mathf.Pow(i2 * Mathf.Pow(underlyingradius, 1.5f), 2f));
+                    float distanta = Mathf.Sqrt(Mathf.Pow(i3, 2f) + Mathf.Pow(i2 * Mathf.Pow(underlyingradius, 1.5f), 2f));
                     float dist = 1f / radius * distanta;
                     int inX2 = Mathf.RoundToInt(pixelUV.x + i2);
                     int inY2 = Mathf.RoundToInt(pixelUV.y + i3);
