@@ -42,7 +42,7 @@ public class FirstStrikeController : HUDButton {
 	{
 		base.InitAndStart ();
 		// The button needs at least 9 rockets, which matches the 9 mini rocket icons.
-		IsAvailable=player.GetPlayerAlliance().DME.NumRocketsTotal >=9;
+		IsAvailable=player.GetPlayerAlliance().DME.NumRocketsTotal >=AISettings.MIN_ROCKETS_NEEDED_FOR_FIRSTSTRIKE;
 		UpdateButtonState();
 
 		player.GetPlayerAlliance().DME.NumOfWeaponsChangedEvent+=HandleNumOfWeaponsChangedEvent;
@@ -75,7 +75,7 @@ public class FirstStrikeController : HUDButton {
 
 	private void HandleNumOfWeaponsChangedEvent (object sender, NumOfWeaponsChangedArgs e)
 	{
-		IsAvailable=e.NumWeapons >= 9;
+		IsAvailable=e.NumWeapons >= AISettings.MIN_ROCKETS_NEEDED_FOR_FIRSTSTRIKE;
 		UpdateButtonState();
 	}
 	

@@ -68,7 +68,7 @@ public class HighlightController : HUDButton {
 		statusText.Commit();
 		// Cooldown is fixed at 60 seconds; the button comes back through UpdateButtonState when it
 		// ends.
-		ShowProgressBar(60);
+		ShowProgressBar(AISettings.HUD_HIGHLIGHTING_COOLDOWN);
 	}
 
 	/// <summary>
