@@ -62,7 +62,7 @@ public class LoadingScreen : MonoBehaviour {
 			alpha3 = 6.0f-timer;
 			if(!switched) {
 				// Menu switch happens only once, guarded by switched.
-				menuswitcher.Do_ToMenu(6);
+				menuswitcher.Do_ToMenu((int)Menuswitcher.MainMenus.Title_1a);
 				switched = true;
 			}
 		}
