@@ -45,8 +45,8 @@ public class NationRotations : GameStatusListenerMonoBehaviour
 			// Linear blend over rotateTime; with duration 2 and 1 second elapsed it sits halfway.
 			// A duration of 0 divides by zero.
 			currentRotation = Vector3.Lerp(startRotation, targetRotation, (1 / rotateTime) * currentRotateTime);
-			// Dividing by timeScale keeps the turn at real-time speed when the game is slowed; a
-			// timeScale of 0 gives an infinite step.
+			// The unscaled frame time keeps the turn at real-time speed when the game is slowed or
+			// paused.
 			currentRotateTime += Time.unscaledDeltaTime;
 			Apply();
 			if (currentRotateTime >= rotateTime)

@@ -924,7 +924,7 @@ public class PlayerView : GameStatusListenerMonoBehaviour, IObserver, IPlayerVie
         // gives 0.0002 s).
         Time.timeScale = 0.01f;
         Time.fixedDeltaTime = Time.timeScale * 0.02f;
-        this.menuswitcher.Do_ToMenu(7);
+        this.menuswitcher.Do_ToMenu((int)Menuswitcher.MainMenus.Research_2c);
         this.radialscript.DisableMenu();
         this.selectedcommand = Command.readyresearch;
     }
