@@ -472,9 +472,9 @@ namespace AI
 
             LookUpTextureColor lutc = GameObject.FindGameObjectWithTag("cdg").GetComponent<LookUpTextureColor>();
             int hits = 0;
-            foreach (NationModel defender in this.DME.Alliance.Nations)
+            foreach (NationModel attacker in this.DME.Alliance.Nations)
             {
-                if (defender.CheckAttackPossibility(hitpoint) && defender.CurrentState == NationState.States.active)
+                if (attacker.CheckAttackPossibility(hitpoint) && attacker.CurrentState == NationState.States.active)
                 {
                     GameObject recentralizer = new GameObject();
                     recentralizer.name = "firststrikeball";
@@ -499,7 +499,7 @@ namespace AI
                         startEpicenter = epicenter;
                     }
                     // Human launches pass a null requester.
-                    defender.RequestRocketLaunch(alliance.IsHuman ? null : this, missileTarget, startEpicenter);
+                    attacker.RequestRocketLaunch(alliance.IsHuman ? null : this, missileTarget, startEpicenter);
                     hits++;
                     GameObject.Destroy(recentralizer);
                 }
